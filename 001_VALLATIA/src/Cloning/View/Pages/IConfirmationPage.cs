@@ -1,0 +1,15 @@
+using VALLATIA.Portable.View.Pages;
+
+namespace VALLATIA.Cloning.View.Pages
+{
+  /// <summary>
+  /// A page that can hold unsaved changes.
+  /// </summary>
+  public interface IConfirmationPage : IPage
+  {
+    /// <summary>
+    /// True while the page holds changes that have not been saved.
+    /// </summary>
+    bool HasPendingChanges { get; }
+  }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Threading.Tasks;
+using VALLATIA.Portable.Application;
+using VALLATIA.Portable.View.Pages;
+
+namespace VALLATIA.Portable.Controller.Pages
+{
+    public abstract class AbstractController<TP, TN> where TP : class, IPage where TN : struct, Application.INavigationPage
+    {
+        protected IApplication<TN> Application { get; }
+        protected TP Page { get; }
+
+        protected AbstractController(IApplication<TN> application, TP page)
+        {
+            Application = application ?? throw new ArgumentNullException(nameof(application));
+            Page = page ?? throw new ArgumentNullException(nameof(page));
+            Page.PageLoaded +=
+                Log.Logger.SafeWrapAsync(PageLoadedAsync);
+            Application.Navigation.PageUnloaded +=
+                Log.Logger.SafeWrapAsync(PageUnloadedAsync);
+        }
+
+        protected virtual Task PageUnloadedAsync()
+        {
+            return Task.FromResult(0);
+        }
+
+        protected abstract Task PageLoadedAsync();
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+
+namespace VALLATIA.Portable.View.Reactive
+{
+    /// <summary>
+    /// Completion and errors pass straight on; values go only to onNext, which decides what, if
+    /// anything, reaches the observer.
+    /// </summary>
+    public sealed class FilterSubscription<T, TOut> : IDisposable, IObserver<T>
+    {
+        private readonly IObserver<TOut> observer;
+        private readonly IDisposable inner;
+        private readonly Action<T> onNext;
+
+        public FilterSubscription(IObserver<TOut> observer, IObservable<T> observable, Action<T> onNext)
+        {
+            this.observer = observer;
+            this.onNext = onNext;
+            // Subscribes in the constructor, so values can reach onNext before the constructor
+            // returns.
+            this.inner = observable.Subscribe(this);
+        }
+
+        public void Dispose() => inner.Dispose();
+        public void OnCompleted() => observer.OnCompleted();
+        public void OnError(Exception error) => observer.OnError(error);
+        public void OnNext(T value) => onNext(value);
+
+    }
+}

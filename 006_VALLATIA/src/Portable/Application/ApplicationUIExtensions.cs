@@ -1,0 +1,55 @@
+using VALLATIA.Portable.Application.Interfaces;
+using VALLATIA.Portable.Serial.Connections;
+using System;
+using System.Threading.Tasks;
+
+namespace VALLATIA.Portable.Application
+{
+    public static class ApplicationUIExtensions
+    {
+        public static string CustomMiniName(this IApplicationUI ui, DeviceType deviceType)
+        {
+            // Only the literal "884 Mini" in the localized name is replaced; names without it pass
+            // through unchanged.
+            return deviceType.ToLocalizedString().Replace("884 Mini", ui.CustomMiniName);
+        }
+
+        /// <summary>
+        /// These overloads adapt void or synchronous delegates to the generic InvokeAsync,
+        /// returning a dummy 0 that callers ignore.
+        /// </summary>
+        public static void Invoke(this IApplicationUI ui, Action action)
+        {
+            ui.Invoke<int>(() =>
+            {
+                action();
+                return 0;
+            });
+        }
+
+        public static Task InvokeAsync(this IApplicationUI ui, Func<Task> action)
+        {
+            return ui.InvokeAsync<int>(async () =>
+            {
+                await action();
+                return 0;
+            });
+        }
+
+        public static Task InvokeAsync(this IApplicationUI ui, Action action)
+        {
+            return ui.InvokeAsync<int>(() =>
+            {
+                action();
+                return Task.FromResult(0);
+            });
+        }
+
+        public static Task<T> InvokeAsync<T>(this IApplicationUI ui, Func<T> action)
+        {
+            // The action runs synchronously on the UI side; exceptions it throws surface through
+            // the returned task.
+            return ui.InvokeAsync<T>(() => Task.FromResult(action()));
+        }
+    }
+}
