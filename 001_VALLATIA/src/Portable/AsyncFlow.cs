@@ -1,6 +1,7 @@
 using VALLATIA.Portable.ADT.Fallible;
 using VALLATIA.Portable.Log;
-using VALLATIA.Resources.ADT;
+using VALLATIA.Portable.ADT;
+using VALLATIA.Portable.AsyncFlow;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -25,13 +26,13 @@ namespace VALLATIA.Portable
         public static implicit operator AsyncFlow<T>(ErrorCode code) => (CancellableFallible<T>)new Failed<T>(null, code);
 
 
-        public static implicit operator AsyncFlow<T>(T value) => AsyncFlow.LiftFlow<T>(value);
-        public static implicit operator AsyncFlow<T>(Fallible<T>? value) => AsyncFlow.LiftFlow<T>(value);
-        public static implicit operator AsyncFlow<T>(CancellableFallible<T> value) => AsyncFlow.LiftFlow<T>(value);
+        public static implicit operator AsyncFlow<T>(T value) => AsyncFlowExtensions.LiftFlow<T>(value);
+        public static implicit operator AsyncFlow<T>(Fallible<T>? value) => AsyncFlowExtensions.LiftFlow<T>(value);
+        public static implicit operator AsyncFlow<T>(CancellableFallible<T> value) => AsyncFlowExtensions.LiftFlow<T>(value);
 
-        public static implicit operator AsyncFlow<T>(Task<Fallible<T>> value) => AsyncFlow.LiftFlow<T>(value);
+        public static implicit operator AsyncFlow<T>(Task<Fallible<T>> value) => AsyncFlowExtensions.LiftFlow<T>(value);
         public static implicit operator AsyncFlow<T>(Task<CancellableFallible<T>> value) => new AsyncFlow<T>(value);
-        public static implicit operator AsyncFlow<T>(Task<Fallible<T>?> value) => AsyncFlow.LiftFlow<T>(value);
+        public static implicit operator AsyncFlow<T>(Task<Fallible<T>?> value) => AsyncFlowExtensions.LiftFlow<T>(value);
 
         public static implicit operator Task<CancellableFallible<T>>(AsyncFlow<T> value) => value.value;
         public TaskAwaiter<CancellableFallible<T>> GetAwaiter() => value.GetAwaiter();
@@ -201,7 +202,7 @@ namespace VALLATIA.Portable
                 return fallible switch
                 {
                     Success<T> ok =>
-                        filter(ok.Value).IsCancellationRequested ? Cancelled<T>.Instance : fallible,
+                        filter(ok.Value).IsCancellationRequested ? Cancelled<T>.Init() : fallible,
 
                     _ => fallible
                 };

@@ -11,9 +11,9 @@ using VALLATIA.Portable.Log;
 using VALLATIA.Portable.Model;
 using VALLATIA.Portable.Server;
 using VALLATIA.Portable.Shared.Extensions;
-using VALLATIA.Resources.Properties;
+using VALLATIA.Portable.Properties;
 #if !SERVER
-using VALLATIA.Resources.Extensions;
+using VALLATIA.Portable.Extensions;
 #endif
 using Newtonsoft.Json.Linq;
 using System.Runtime.CompilerServices;

@@ -13,7 +13,7 @@ using VALLATIA.Portable.Log;
 using VALLATIA.Portable.Model;
 using VALLATIA.Portable.Serial;
 using VALLATIA.Portable.Serial.Connections;
-using VALLATIA.Resources.ADT;
+using VALLATIA.Portable.ADT;
 using BluetoothAddress = VALLATIA.Portable.Application.BluetoothAddress;
 
 namespace VALLATIA.PC.Enumerator

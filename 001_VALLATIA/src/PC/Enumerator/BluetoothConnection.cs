@@ -9,7 +9,7 @@ using VALLATIA.Portable.ADT.Fallible;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Log;
 using VALLATIA.Portable.Serial.Connections;
-using VALLATIA.Resources.ADT;
+using VALLATIA.Portable.ADT;
 using BluetoothAddress = InTheHand.Net.BluetoothAddress;
 
 namespace VALLATIA.PC.Enumerator

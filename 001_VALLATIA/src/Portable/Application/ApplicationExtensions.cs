@@ -9,7 +9,7 @@ using VALLATIA.Portable.Controller.Pages;
 using VALLATIA.Portable.Server;
 using Newtonsoft.Json.Linq;
 using VALLATIA.Portable.Shared.Server;
-using VALLATIA.Resources.Properties;
+using VALLATIA.Portable.Properties;
 
 namespace VALLATIA.Portable.Application
 {

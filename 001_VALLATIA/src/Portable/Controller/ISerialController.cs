@@ -3,7 +3,7 @@ using VALLATIA.Portable.Messages;
 using VALLATIA.Portable.Messages.KeyInfo;
 using VALLATIA.Portable.Model.Keys;
 using VALLATIA.Portable.View;
-using VALLATIA.Resources.ADT;
+using VALLATIA.Portable.ADT;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -7,7 +7,7 @@ using VALLATIA.Portable.Segments.Content.HeaderMapper;
 using VALLATIA.Portable.Serial.Connections;
 using VALLATIA.Portable.View;
 using VALLATIA.Portable.View.Pages;
-using VALLATIA.Resources.Properties;
+using VALLATIA.Portable.Properties;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -60,7 +60,7 @@ namespace VALLATIA.Portable.Controller
             if (await SerialTimeoutExtensions.TimeoutAsync<ToolInfo>(_ => GetSerialAsync(), 10000, token) is Success<ToolInfo> success)
             {
                 SetTool((ToolInfo)success);
-                return await UpdateLedsFlow(controller, token) is Success<VALLATIA.Resources.ADT.Unit>;
+                return await UpdateLedsFlow(controller, token) is Success<VALLATIA.Portable.ADT.Unit>;
             }
             return false;
         }

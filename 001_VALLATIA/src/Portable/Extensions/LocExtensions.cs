@@ -1,4 +1,4 @@
-using Loc = VALLATIA.Resources.Properties.Loc;
+using Loc = VALLATIA.Portable.Properties.Loc;
 
 namespace VALLATIA.Portable.Extensions
 {

@@ -156,5 +156,68 @@ namespace VALLATIA.Portable.Log
     /// Applies to a key restore, kept apart from KeyNotFound, which is 176.
     /// </summary>
     RestoreKeyNotFound = 177,
+
+    /// <summary>
+    /// 192 and up: general, server reply and device connection codes.
+    /// </summary>
+    Generic = 192,
+
+    Information = 193,
+
+    Unexpected = 194,
+
+    Aborted = 195,
+
+    QUEUE = 196,
+
+    JSON_READ = 197,
+
+    MalformedRequest = 208,
+
+    Unauthorized = 209,
+
+    NotLoggedIn = 210,
+
+    NotEnoughPrivileges = 211,
+
+    LoginTimedOutLongAgo = 212,
+
+    InternalServerError = 213,
+
+    Timeout = 214,
+
+    NoOutput = 215,
+
+    ProtocolError = 224,
+
+    InvalidMessage = 225,
+
+    Nack = 226,
+
+    ConnectionTimeout = 227,
+
+    ConnectionClosed = 228,
+
+    DeviceNotFound = 229,
+
+    NoDevice = 230,
+
+    AccessDeniedDevice = 231,
+
+    CannotOpenDevice = 232,
+
+    CannotCloseDevice = 233,
+
+    PortAlreadyOpen = 234,
+
+    PortNameNull = 235,
+
+    IOError = 236,
+
+    IoExceptionEncountered = 237,
+
+    SERIAL_PORT_CLOSED = 238,
+
+    SERIAL_PORT_TIMEOUT_READ = 239,
   }
 }

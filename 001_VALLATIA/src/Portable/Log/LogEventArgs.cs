@@ -21,7 +21,12 @@ namespace VALLATIA.Portable.Log
 
     Error = 5,
 
-    Silly = 6
+    Silly = 6,
+
+    /// <summary>
+    /// The messages of the light log, the ones a user can follow: those at Info.
+    /// </summary>
+    Normal = Info
   }
 
   /// <summary>
@@ -74,5 +79,13 @@ namespace VALLATIA.Portable.Log
     /// 32768 is 2^15; the next free tag is 65536.
     /// </summary>
     UI = 32768,
+
+    AppController = 65536,
+
+    Cloning = 131072,
+
+    Crossroads = 262144,
+
+    OperationSystem = 524288,
   };
 }

@@ -1,5 +1,5 @@
 using VALLATIA.Portable.ADT.Fallible;
-using VALLATIA.Resources.ADT;
+using VALLATIA.Portable.ADT;
 
 namespace VALLATIA.Portable.Messages
 {

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Model.Keys;
-using VALLATIA.Resources.Properties;
+using VALLATIA.Portable.Properties;
 using static VALLATIA.Portable.View.UserAction;
 
 namespace VALLATIA.Portable.View

@@ -5,6 +5,7 @@ namespace VALLATIA.Portable.View.Controller {
 	public enum ProgressState {
 		None,
 		Indeterminate,
-		Paused
+		Paused,
+		Hidden
 	}
 }

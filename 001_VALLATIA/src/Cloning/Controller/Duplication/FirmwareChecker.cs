@@ -9,8 +9,8 @@ using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Model;
 using VALLATIA.Portable.Serial.Connections;
-using VALLATIA.Resources;
-using VALLATIA.Resources.Properties;
+using VALLATIA.Portable;
+using VALLATIA.Portable.Properties;
 using Newtonsoft.Json.Linq;
 
 namespace VALLATIA.Cloning.Controller.Duplication

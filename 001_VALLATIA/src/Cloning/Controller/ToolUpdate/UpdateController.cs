@@ -6,9 +6,9 @@ using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Log;
 using VALLATIA.Portable.Model;
 using VALLATIA.Portable.Serial.Connections;
-using VALLATIA.Resources.Properties;
+using VALLATIA.Portable.Properties;
 #if !SERVER
-using VALLATIA.Resources.Extensions;
+using VALLATIA.Portable.Extensions;
 #endif
 
 namespace VALLATIA.Cloning.Controller.ToolUpdate

@@ -5,7 +5,7 @@ namespace VALLATIA.Cloning.Model.Profile
     using System.Linq;
     using VALLATIA.Cloning.Model.Profile.Settings;
     using VALLATIA.Portable.Model;
-    using VALLATIA.Resources;
+    using VALLATIA.Portable;
     using VALLATIA.Utilities;
 
     public abstract class MyProfileField

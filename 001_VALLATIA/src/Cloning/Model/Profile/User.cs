@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Model;
-using VALLATIA.Resources;
+using VALLATIA.Portable;
 
 namespace VALLATIA.Cloning.Model.Profile
 {

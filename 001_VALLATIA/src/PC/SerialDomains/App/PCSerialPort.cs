@@ -5,7 +5,7 @@ using VALLATIA.Portable.Model;
 using VALLATIA.Portable.Model.ToolUpdate;
 using VALLATIA.Portable.Serial;
 using VALLATIA.Portable.Serial.Connections;
-using VALLATIA.Resources.ADT;
+using VALLATIA.Portable.ADT;
 using FileInfo = VALLATIA.Portable.Model.ToolUpdate.FileInfo;
 
 namespace VALLATIA.PC.SerialDomains.App

@@ -7,12 +7,12 @@ using VALLATIA.Portable.View.Controller;
 using VALLATIA.Portable.Controller.Pages;
 using VALLATIA.Portable.View.Controls;
 using VALLATIA.Portable.View.Reactive;
-using VALLATIA.Resources;
+using VALLATIA.Portable;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Log;
 using VALLATIA.Portable.Server;
-using VALLATIA.Resources.ADT;
-using VALLATIA.Resources.Properties;
+using VALLATIA.Portable.ADT;
+using VALLATIA.Portable.Properties;
 
 namespace VALLATIA.Portable.Controller.Controls
 {

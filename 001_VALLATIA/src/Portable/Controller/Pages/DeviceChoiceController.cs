@@ -16,8 +16,8 @@ using VALLATIA.Portable.Serial.Fake;
 using VALLATIA.Portable.View.Controller;
 using VALLATIA.Portable.View.Controls;
 using VALLATIA.Portable.View.Pages;
-using VALLATIA.Resources;
-using VALLATIA.Resources.Properties;
+using VALLATIA.Portable;
+using VALLATIA.Portable.Properties;
 using IController = VALLATIA.Portable.View.Controls.IMutableControllerForModel<VALLATIA.Portable.Model.LazyToolInfo>;
 using IConnection = VALLATIA.Portable.Serial.Connections.IConnection;
 

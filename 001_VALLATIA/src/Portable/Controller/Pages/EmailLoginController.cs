@@ -4,7 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using VALLATIA.Portable.View.Controls;
 using VALLATIA.Portable.View.Reactive;
-using VALLATIA.Resources.ADT;
+using VALLATIA.Portable.ADT;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.ADT.Fallible;
 using VALLATIA.Portable.Log;

@@ -12,7 +12,7 @@ using VALLATIA.Portable.Messages.Crack;
 using VALLATIA.Portable.Messages.KeyInfo;
 using VALLATIA.Portable.Model.Keys;
 using VALLATIA.Portable.Model.ToolUpdate;
-using VALLATIA.Resources.ADT;
+using VALLATIA.Portable.ADT;
 using static VALLATIA.Portable.Extensions.StringExtensions;
 
 namespace VALLATIA.Portable.Serial.Connections

@@ -13,7 +13,7 @@ using static VALLATIA.Portable.Messages.Led.PL;
 using VALLATIA.Portable.Messages.Update;
 using VALLATIA.Portable.Model.Keys;
 using VALLATIA.Portable.Serial.Connections;
-using VALLATIA.Resources.ADT;
+using VALLATIA.Portable.ADT;
 using UD = VALLATIA.Portable.Messages.Update.UD;
 
 namespace VALLATIA.Portable.Serial.Connections

@@ -4,7 +4,7 @@ using VALLATIA.Portable.ADT.Fallible;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Messages;
 using VALLATIA.Portable.Model.ToolUpdate;
-using VALLATIA.Resources.ADT;
+using VALLATIA.Portable.ADT;
 
 namespace VALLATIA.Portable.Serial.Connections
 {

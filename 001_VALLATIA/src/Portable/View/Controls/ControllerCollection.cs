@@ -1,38 +1,16 @@
 using VALLATIA.Portable.View.Reactive;
-using VALLATIA.Resources.ADT;
+using VALLATIA.Portable.ADT;
 using System;
 using System.Collections.Generic;
 
 namespace VALLATIA.Portable.View.Controls
 {
   /// <summary>
-  /// Controllers for models of type TM. The order can be set through Comparer, and
-  /// NotifyDataSetChanged refreshes the view after changes.
+  /// A collection of controllers whose view can be refreshed after changes.
   /// </summary>
-  public interface IControllerCollection<in TM, TC> : IControllerCollection, IEnumerable<TC> where TC : IControllerForModel<TM>
+  public interface IControllerCollection
   {
-    void Add(TC controller);
-
     void NotifyDataSetChanged();
-
-    int Count { get; }
-    /// <summary>
-    /// Write-only; sets how controllers are ordered.
-    /// </summary>
-    System.Comparison<TC> Comparer { set; }
-
-    /// <summary>
-    /// Removes every controller in the given sequence.
-    /// </summary>
-    void RemoveAll(IEnumerable<TC> toRemove);
-  }
-
-  /// <summary>
-  /// A controller tied to one model.
-  /// </summary>
-  public interface IControllerForModel<out TM>
-  {
-    TM Model { get; }
   }
 
   public interface IControllerForModel<out TM, in TV> : IControllerForModel<TM>
@@ -54,13 +32,5 @@ namespace VALLATIA.Portable.View.Controls
   public interface IEnabled
   {
     IObservableProperty<bool> Enabled { get; }
-  }
-
-  /// <summary>
-  /// Highlight state that can be read and written.
-  /// </summary>
-  public interface IHighlightable
-  {
-    bool Highlighted { get; set; }
   }
 }

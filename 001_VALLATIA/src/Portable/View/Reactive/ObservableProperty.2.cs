@@ -17,9 +17,9 @@ namespace VALLATIA.Portable.View.Reactive
 
         private readonly List<Subscription> subscriptions = new List<Subscription>();
 
-        public ObservableProperty(T value)
+        public ObservableProperty(T initialValue)
         {
-            this.value = value;
+            this.value = initialValue;
         }
 
         public T Value

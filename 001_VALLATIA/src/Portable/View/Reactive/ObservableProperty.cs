@@ -4,38 +4,38 @@ namespace VALLATIA.Portable.View.Reactive
 {
     public static class ObservableProperty
     {
-        public static IObservableProperty<T> Create<T>(Func<T> get, Action<T> set, Action<System.EventHandler> add, Action<System.EventHandler> remove)
+        public static IObservableProperty<T> Create<T>(Func<T> getter, Action<T> setter, Action<System.EventHandler> subscribe, Action<System.EventHandler> unsubscribe)
         {
-            return new EventObservableProperty<T, System.EventHandler>(get, set,
-                add, remove, a => new System.EventHandler(
+            return new EventObservableProperty<T, System.EventHandler>(getter, setter,
+                subscribe, unsubscribe, a => new System.EventHandler(
                        (sender, e) => a()));
         }
 
-        public static IObservableProperty<T> Create<T, TA>(Func<T> get, Action<T> set, Action<System.EventHandler<TA>> add, Action<System.EventHandler<TA>> remove)
+        public static IObservableProperty<T> Create<T, TA>(Func<T> getter, Action<T> setter, Action<System.EventHandler<TA>> subscribe, Action<System.EventHandler<TA>> unsubscribe)
         {
-            return new EventObservableProperty<T, System.EventHandler<TA>>(get, set,
-                add, remove,a => new System.EventHandler<TA>(
+            return new EventObservableProperty<T, System.EventHandler<TA>>(getter, setter,
+                subscribe, unsubscribe,a => new System.EventHandler<TA>(
                         (sender, e) => a()));
         }
 
-        public static IObservableProperty<T> Create<T, TH>(Func<T> get, Action<T> set, Action<TH> add, Action<TH> remove, Func<Action, TH> wrapper)
+        public static IObservableProperty<T> Create<T, TH>(Func<T> getter, Action<T> setter, Action<TH> subscribe, Action<TH> unsubscribe, Func<Action, TH> convertHandler)
         {
-            return new EventObservableProperty<T, TH>(get, set,
-                add, remove, wrapper);
+            return new EventObservableProperty<T, TH>(getter, setter,
+                subscribe, unsubscribe, convertHandler);
         }
 
         /// <summary>
-        /// Keeps a local copy seeded from get(). Writes reach set only when they differ from what
-        /// get returns; outside changes to the underlying value are never picked up.
+        /// Keeps a local copy seeded from getter(). Writes reach setter only when they differ from what
+        /// getter returns; outside changes to the underlying value are never picked up.
         /// </summary>
-        public static IObservableProperty<T> Passive<T>(Func<T> get, Action<T> set)
+        public static IObservableProperty<T> Passive<T>(Func<T> getter, Action<T> setter)
         {
-            var result = new ObservableProperty<T>(initialValue: get());
+            var result = new ObservableProperty<T>(initialValue: getter());
             result.Link(value =>
             {
-                if (!Equals(get(), value))
+                if (!Equals(getter(), value))
                 {
-                    set(value);
+                    setter(value);
                 }
             });
 
@@ -107,50 +107,6 @@ namespace VALLATIA.Portable.View.Reactive
         public ObservableProperty(T1 arg0, T2 arg1)
             : base((arg0, arg1))
         {
-        }
-    }
-
-    /// <summary>
-    /// Routes reads, writes and notifications through dispatcher, e.g. a UI-thread invoke.
-    /// </summary>
-    public sealed class ThreadSafeWrapper<T> : IObservable<T>, IObservableProperty<T>
-    {
-        private readonly IObservableProperty<T> observableProperty;
-        private readonly Action<Action> dispatcher;
-        private readonly IObservable<T> wrapped;
-
-        public ThreadSafeWrapper(IObservableProperty<T> observableProperty, Action<Action> dispatcher)
-        {
-            this.observableProperty = observableProperty;
-            this.dispatcher = dispatcher;
-            this.wrapped = ((IObservable<T>)this.observableProperty).ObserveWith(this.dispatcher);
-        }
-
-        public IDisposable Subscribe(IObserver<T> observer)
-        {
-            return wrapped.Subscribe(observer);
-        }
-
-        public T Value
-        {
-            get
-            {
-                T result = default(T);
-                // The getter returns the result only if dispatcher runs the action before
-                // returning; an asynchronous dispatcher makes this return default(T).
-                dispatcher(() =>
-                {
-                    result = observableProperty.Value;
-                });
-                return result;
-            }
-            set
-            {
-                dispatcher(() =>
-                {
-                    observableProperty.Value = value;
-                });
-            }
         }
     }
 }

@@ -3,11 +3,6 @@ using System;
 // ReSharper disable once CheckNamespace
 namespace VALLATIA.Portable.View.Reactive
 {
-    internal interface ITupleSubscription
-    {
-        void OnNext();
-    }
-
     /// <summary>
     /// Combines the latest values of two streams and invokes onNext only once both have produced at
     /// least one value.

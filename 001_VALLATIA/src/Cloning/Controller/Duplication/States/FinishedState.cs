@@ -10,7 +10,7 @@ using VALLATIA.Portable.Messages.KeyInfo;
 using VALLATIA.Portable.Model.Keys;
 using VALLATIA.Portable.Server;
 using VALLATIA.Portable.View;
-using VALLATIA.Resources.Properties;
+using VALLATIA.Portable.Properties;
 using KeyType = VALLATIA.Portable.Model.Keys.KeyType;
 
 namespace VALLATIA.Cloning.Controller.Duplication.States

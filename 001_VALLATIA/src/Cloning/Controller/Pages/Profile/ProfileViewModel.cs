@@ -16,7 +16,7 @@ using VALLATIA.Portable.Log;
 using VALLATIA.Portable.Model;
 using VALLATIA.Portable.Server;
 using VALLATIA.Portable.Extensions;
-using VALLATIA.Resources.Properties;
+using VALLATIA.Portable.Properties;
 using Newtonsoft.Json.Linq;
 using static VALLATIA.Portable.Application.Question;
 

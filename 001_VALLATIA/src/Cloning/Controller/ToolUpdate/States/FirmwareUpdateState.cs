@@ -16,9 +16,9 @@ namespace VALLATIA.Cloning.Controller.ToolUpdate.States
     using VALLATIA.Portable.Messages.Update;
     using VALLATIA.Portable.Model;
     using VALLATIA.Portable.Serial.Connections;
-    using VALLATIA.Resources;
-    using VALLATIA.Resources.ADT;
-    using VALLATIA.Resources.Properties;
+    using VALLATIA.Portable;
+    using VALLATIA.Portable.ADT;
+    using VALLATIA.Portable.Properties;
     using FileInfo = VALLATIA.Portable.Model.ToolUpdate.FileInfo;
 
     public sealed class FirmwareUpdateState : IUpdateState
