@@ -55,7 +55,7 @@ namespace VALLATIA.Portable.Application
 
         #region auth 
 
-        public static async Task ReauthenticateAsync<TN>(this IApplication<TN> application) where TN : struct, INavigationPage
+        public static async Task ReauthenticateAsync<TN>(this IApplication<TN> application) where TN : class, INavigationPage
         {
             if (application == null) throw new ArgumentNullException(nameof(application));
             Logger.G("prelude");

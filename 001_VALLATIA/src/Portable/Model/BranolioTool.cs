@@ -4,7 +4,7 @@ using System.Linq;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Extensions;
 
-namespace VALLATIA.Portable.Model
+namespace VALLATIA.Portable.Model.Tool
 {
     /// <summary>
     /// Tool identity is Model plus Serial, compared ordinally. Uid, Features and Accessories play

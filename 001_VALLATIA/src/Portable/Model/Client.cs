@@ -1,7 +1,7 @@
 using System;
 using Newtonsoft.Json.Linq;
 
-namespace VALLATIA.Portable.Model
+namespace VALLATIA.Portable.Model.Server
 {
     /// <summary>
     /// Identity the client reports. os, version and serial are required, while appname and device

@@ -1,7 +1,7 @@
-namespace VALLATIA.Cloning.Shared.Application
+namespace VALLATIA.Portable.Application
 {
-	using VALLATIA.Portable.Application;
-	using VALLATIA.Portable.Model;
+	using VALLATIA.Portable.Application.Interfaces;
+	using VALLATIA.Portable.Model.Tool;
 
 	public sealed class CloningPageHelper : INavigationHelper<CloningPage>
 	{
@@ -12,9 +12,9 @@ namespace VALLATIA.Cloning.Shared.Application
 
 		private CloningPageHelper() { }
 
-		public CloningPage? Eeprom => CloningPage.Eeprom;
+		public CloningPage Eeprom => new CloningPage.Eeprom();
 
-		public CloningPage FirstPage => CloningPage.EmailLogin;
+		public CloningPage FirstPage => new CloningPage.EmailLogin();
 
 		/// <summary>
 		/// A new array is built on each read. The profile entry is created with a null tool.
@@ -22,37 +22,48 @@ namespace VALLATIA.Cloning.Shared.Application
 		public System.Collections.Generic.IEnumerable<CloningPage> MenuPages => new[]
 		{
 			Main,
-			CloningPage.DeviceChoice(),
-			CloningPage.Diagnostics,
-			CloningPage.MyProfile(null),
-			CloningPage.Settings,
-			CloningPage.Write,
-			CloningPage.Eeprom,
-			CloningPage.EmailLogin
+			new CloningPage.DeviceChoice(),
+			new CloningPage.Diagnostics(),
+			new CloningPage.MyProfile(null),
+			new CloningPage.Settings(),
+			Write,
+			Eeprom,
+			FirstPage
 		};
 
-		public CloningPage? Write => CloningPage.Write;
+		public CloningPage Write => new CloningPage.Write();
 
-		public CloningPage Main => CloningPage.Main();
+		public CloningPage Main => new CloningPage.Main();
 
 		/// <summary>
-		/// Lambdas are positional: their order must match the case order of CloningPage.Case. Null
-		/// means the page has no back target.
+		/// Null means the page has no back target.
 		/// </summary>
-		public CloningPage? GetPreviousPage(CloningPage page)
-			=> page.Case<CloningPage?>(
-				() => null,
-				() => null,
-				() => CloningPage.EmailLogin,
-				() => Main,
-				_ => Main,
-				() => Main,
-				() => CloningPage.EmailLogin,
-				_ => CloningPage.DeviceChoice(),
-				(arg1, arg2) => null,
-				() => Main,
-				() => Main);
+		public CloningPage GetPreviousPage(CloningPage page)
+		{
+			switch (page)
+			{
+				case CloningPage.Login _:
+				case CloningPage.EmailLogin _:
+				case CloningPage.ActionChoice _:
+					return null;
+				case CloningPage.Registration _:
+				case CloningPage.MissingData _:
+					return FirstPage;
+				case CloningPage.PrecodingMini mini:
+					return mini.OnCancelPage;
+				case CloningPage.PrecodingVin vin:
+					return vin.OnCancelPage;
+				case CloningPage.DeviceChoice _:
+					return new CloningPage.ActionChoice();
+				case CloningPage.Main _:
+				case CloningPage.Write _:
+				case CloningPage.Eeprom _:
+					return new CloningPage.DeviceChoice();
+				default:
+					return Main;
+			}
+		}
 
-		public CloningPage? MyProfile(BranolioTool tool) => CloningPage.MyProfile(tool);
+		public CloningPage MyProfile(BranolioTool tool) => new CloningPage.MyProfile(tool);
 	}
 }

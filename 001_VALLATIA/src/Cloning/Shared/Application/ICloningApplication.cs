@@ -1,9 +1,7 @@
-using VALLATIA.Cloning.View.Pages;
-using VALLATIA.Portable.Application;
 using System.Collections.Generic;
 using System.Resources;
 
-namespace VALLATIA.Cloning.Shared.Application
+namespace VALLATIA.Portable.Application
 {
   /// <summary>
   /// The cloning application, navigating between CloningPage values.
@@ -15,11 +13,30 @@ namespace VALLATIA.Cloning.Shared.Application
     /// </summary>
     string RegisteredFrom { get; }
 
-    void Close();
-
     /// <summary>
     /// Builds a dictionary of strings from the given resource manager.
     /// </summary>
     Dictionary<string, string> GetResourceDictionary(ResourceManager resourceManager);
+
+    /// <summary>
+    /// Login data handed over by the app that started this one; false when there is none.
+    /// </summary>
+    bool TryGetChainData(out string chainData);
+  }
+
+  public static class CloningApplicationExtensions
+  {
+    /// <summary>
+    /// The address of a page of the web app: the web service's address with the path, the
+    /// language and, unless withToken is false, the user's token; a tool index of 0 or more is
+    /// passed on too.
+    /// </summary>
+    public static string WebAppUrl(this ICloningApplication application, string path, int toolIndex = -1, bool withToken = true)
+    {
+      var url = $"{ServerSettings.Uri}/{path}{(path.Contains("?") ? "&" : "?")}lang={ServerUtils.ApplicationServerUtils.CurrentLanguageName}";
+      if (withToken)
+        url += "&authentication_token=" + System.Uri.EscapeDataString(application.Persistence.RetrieveRawToken() ?? string.Empty);
+      return toolIndex >= 0 ? url + "&tool=" + toolIndex : url;
+    }
   }
 }

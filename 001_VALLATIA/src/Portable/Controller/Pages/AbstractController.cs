@@ -5,7 +5,7 @@ using VALLATIA.Portable.View.Pages;
 
 namespace VALLATIA.Portable.Controller.Pages
 {
-    public abstract class AbstractController<TP, TN> where TP : class, IPage where TN : struct, Application.INavigationPage
+    public abstract class AbstractController<TP, TN> where TP : class, IPage where TN : class, Application.INavigationPage
     {
         protected IApplication<TN> Application { get; }
         protected TP Page { get; }
@@ -15,9 +15,9 @@ namespace VALLATIA.Portable.Controller.Pages
             Application = application ?? throw new ArgumentNullException(nameof(application));
             Page = page ?? throw new ArgumentNullException(nameof(page));
             Page.PageLoaded +=
-                Log.Logger.SafeWrapAsync(PageLoadedAsync);
+                Log.LogExtensions.SafeWrapAsync(PageLoadedAsync);
             Application.Navigation.PageUnloaded +=
-                Log.Logger.SafeWrapAsync(PageUnloadedAsync);
+                Log.LogExtensions.SafeWrapAsync(PageUnloadedAsync);
         }
 
         protected virtual Task PageUnloadedAsync()
@@ -25,6 +25,9 @@ namespace VALLATIA.Portable.Controller.Pages
             return Task.FromResult(0);
         }
 
-        protected abstract Task PageLoadedAsync();
+        protected virtual Task PageLoadedAsync()
+        {
+            return Task.FromResult(0);
+        }
     }
 }

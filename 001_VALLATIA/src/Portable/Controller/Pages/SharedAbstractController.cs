@@ -5,7 +5,7 @@ namespace VALLATIA.Portable.Controller.Pages
 {
     public abstract class SharedAbstractController<TP, TN> : AbstractController<TP,TN> 
         where TP : class, IPage 
-        where TN : struct, INavigationPage
+        where TN : class, INavigationPage
     {
         protected SharedAbstractController(IApplication<TN> application, TP page) : base(application, page)
         {
