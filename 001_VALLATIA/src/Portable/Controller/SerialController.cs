@@ -2,8 +2,7 @@ using VALLATIA.Cloning.Controller;
 using VALLATIA.Portable.ADT.Fallible;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Log;
-using VALLATIA.Portable.Messages.Led;
-using VALLATIA.Portable.Segments.Content.HeaderMapper;
+using VALLATIA.Portable.Application.Interfaces;
 using VALLATIA.Portable.Serial.Connections;
 using VALLATIA.Portable.View;
 using VALLATIA.Portable.View.Pages;
@@ -11,11 +10,11 @@ using VALLATIA.Portable.Properties;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using ToolInfo = VALLATIA.Portable.Model.ToolInfo;
+using ToolInfo = VALLATIA.Portable.Model.ToolInfoWithConnection;
 
 namespace VALLATIA.Portable.Controller
 {
-    public class SerialController<TN> : SerialController where TN : struct
+    public class SerialController<TN> : SerialController where TN : class
     {
         private readonly IApplicationNavigation<TN> applicationNavigation;
         private readonly IApplicationUI applicationUI;
@@ -40,13 +39,13 @@ namespace VALLATIA.Portable.Controller
             }
             else
             {
-                ToolInfo lastTool = LastUsed;
+                ToolInfo lastTool = LastUsed.Item1;
                 if (lastTool == null)
                 {
-                    TN? page = applicationNavigation.Helper.GetPreviousPage(applicationNavigation.Helper.Main);
-                    if (page.HasValue)
+                    TN page = applicationNavigation.Helper.GetPreviousPage(applicationNavigation.Helper.Main);
+                    if (page != null)
                     {
-                        await applicationNavigation.NavigateToAsync(page.Value);
+                        await applicationNavigation.NavigateToAsync(page);
                     }
                     return false;
                 }

@@ -151,6 +151,8 @@ namespace VALLATIA.Portable.Extensions
             return handle.ToString();
         }
 
+        public static string ToHexStringNoColors(this IEnumerable<byte> input) => input.ToHexString(false);
+
         public static string ToHexStringSpaceless(this IEnumerable<byte> input)
         {
             if (input == null)

@@ -1,7 +1,7 @@
 using VALLATIA.Portable.ADT.Fallible;
 using VALLATIA.Portable.ADT;
 
-namespace VALLATIA.Portable.Messages
+namespace VALLATIA.Portable.Model.Message
 {
   /// <summary>
   /// A protocol message, held both as raw bytes with escaping and without it.
@@ -23,6 +23,20 @@ namespace VALLATIA.Portable.Messages
   /// </summary>
   public interface IResultMessage : IMessage
   {
-    Fallible<Unit> Result { get; }
+    CancellableFallible<Unit> Result { get; }
+  }
+
+  /// <summary>
+  /// A request answered by a message of type T.
+  /// </summary>
+  public interface IRoundtripMessage<out T> : IMessage
+  {
+  }
+
+  /// <summary>
+  /// A request answered by a message of type TL or of type TR.
+  /// </summary>
+  public interface IRoundtripMessage<out TL, out TR> : IMessage
+  {
   }
 }

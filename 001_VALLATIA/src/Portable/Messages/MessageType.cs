@@ -1,4 +1,4 @@
-namespace VALLATIA.Portable.Messages
+namespace VALLATIA.Portable.Model.Message
 {
   /// <summary>
   /// The values are 1 and 9, not a sequence.
@@ -79,7 +79,18 @@ namespace VALLATIA.Portable.Messages
 
     AC,
 
-    PW
+    PW,
+
+    /// <summary>
+    /// The kinds the log replayer tells apart; no frame is parsed to them.
+    /// </summary>
+    HC_reply,
+    HT_reply,
+    HighLevelAck,
+    ACL,
+    Nack,
+    Checksum_mismatch,
+    Aux_DataTransferCommand
   }
 
   /// <summary>

@@ -1,4 +1,4 @@
-namespace VALLATIA.Portable.Messages.KeyInfo {
+namespace VALLATIA.Portable.Model.Message.KeyInfo {
 	/// <summary>
 	/// Values are ASCII character codes, so each member serializes as a single byte.
 	/// </summary>

@@ -22,7 +22,7 @@ namespace VALLATIA.Portable.Model.Message
 
 		private ByteEnumerable(Span<byte> value)
 		{
-			this.value = value;
+			this.value = value.ToArray();
 		}
 
 		#endregion
@@ -35,7 +35,6 @@ namespace VALLATIA.Portable.Model.Message
 		public static implicit operator ByteEnumerable(byte val) => new ByteEnumerable(val.Singleton());
 		public static implicit operator ByteEnumerable(byte[] arr) => new ByteEnumerable(arr);
 		public static implicit operator ByteEnumerable(Span<byte> arr) => new ByteEnumerable(arr);
-		public static implicit operator ByteEnumerable(Span<byte>[] arr) => new ByteEnumerable(arr.SelectMany(b => b));
 		public static implicit operator ByteEnumerable(byte[][] arr) => new ByteEnumerable(arr.SelectMany(b => b));
 		/// <summary>
 		/// Nested values are flattened in array order, for example { 0x01, { 0x02, 0x03 } } yields

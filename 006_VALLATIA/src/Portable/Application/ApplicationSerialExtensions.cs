@@ -1,5 +1,6 @@
 using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Extensions.Async;
+using VALLATIA.Portable.Application.Interfaces;
 using VALLATIA.Portable.Model;
 using VALLATIA.Portable.Model.Tool;
 using VALLATIA.Portable.Serial.Connections;

@@ -7,6 +7,7 @@ using VALLATIA.Portable.ADT.Either;
 using VALLATIA.Portable.ADT.Fallible;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Application.ServerUtils;
+using VALLATIA.Portable.Log;
 using VALLATIA.Portable.Model.Message;
 
 namespace VALLATIA.Portable.Controller
@@ -66,6 +67,10 @@ namespace VALLATIA.Portable.Controller
 				return (Either<TL, TR>)r;
 			return new Failed<Either<TL, TR>>($"Received {read} instead of {typeof(TL)} or {typeof(TR)} message", error);
 		}
+
+		[NotNull, MustUseReturnValue]
+		public static CancellableFallible<T> SelectTyped<T>([NotNull] IMessage read, ErrorCode error = ErrorCode.ProtocolError)
+			where T : class => read.SelectTyped<T>(error);
 
 		public void Cancel()
 		{

@@ -1,6 +1,6 @@
-using VALLATIA.Portable.Messages.Write;
+using VALLATIA.Portable.Model.Message.Write;
 
-namespace VALLATIA.Portable.Messages.Crack
+namespace VALLATIA.Portable.Model.Message.Crack
 {
   /// <summary>
   /// A round-trip message answered with H5.

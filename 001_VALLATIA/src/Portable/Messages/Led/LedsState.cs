@@ -1,4 +1,4 @@
-namespace VALLATIA.Portable.Messages.Led
+namespace VALLATIA.Portable.Model.Message.Led
 {
   /// <summary>
   /// The states currently defined and understood on the firmware.
@@ -42,6 +42,15 @@ namespace VALLATIA.Portable.Messages.Led
     Phase2WaitingTK = 11,
 
     /// <summary>Green.</summary>
-    Phase2DuplicationCompleted = 12
+    Phase2DuplicationCompleted = 12,
+
+    /// <summary>Blinking: touch the key to the tool.</summary>
+    Blink_PleaseTouch = 13,
+
+    /// <summary>Green and red blinking.</summary>
+    Blink_GreenRed = 14,
+
+    /// <summary>All on while writing.</summary>
+    WhileWrite = 15
   }
 }

@@ -50,6 +50,10 @@ namespace VALLATIA.Portable.Model.Keys
     DST80 = 35
   }
 
+}
+
+namespace VALLATIA.Portable.Model.Key
+{
   /// <summary>
   /// One byte. Values are explicit hex with the decimal in the trailing comment, and the order of
   /// listing does not follow the numbers.
@@ -144,8 +148,23 @@ namespace VALLATIA.Portable.Model.Keys
     /// <summary>
     /// 0xFD is 253, the highest value in use.
     /// </summary>
-    HoldenCommodore = 0xFD // 253
+    HoldenCommodore = 0xFD, // 253
+
+    /// <summary>
+    /// No transponder could be read.
+    /// </summary>
+    Invalid = 0x00,
+
+    /// <summary>
+    /// The Axone and Viper families, read with the Philips antenna, take 0xE0 to 0xE7.
+    /// </summary>
+    Axone1 = 0xE0, Axone2 = 0xE1, Axone3 = 0xE2, Axone4 = 0xE3,
+    Viper1 = 0xE4, Viper2 = 0xE5, Viper3 = 0xE6, Viper4 = 0xE7
   }
+}
+
+namespace VALLATIA.Portable.Model.Keys
+{
 
   /// <summary>
   /// One byte; 1 means valid and 2 to 6 are failure kinds.

@@ -1,16 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using VALLATIA.Portable.ADT.Either;
 using VALLATIA.Portable.ADT.Fallible;
-using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Controller;
 using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Log;
-using VALLATIA.Portable.Messages;
-using VALLATIA.Portable.Messages.Crack;
-using VALLATIA.Portable.Messages.KeyInfo;
-using VALLATIA.Portable.Model.Keys;
+using VALLATIA.Portable.Model.Key;
+using VALLATIA.Portable.Model.Message;
+using VALLATIA.Portable.Model.Message.Crack;
+using VALLATIA.Portable.Model.Message.KeyInfo;
 using VALLATIA.Portable.Model.ToolUpdate;
 using VALLATIA.Portable.ADT;
 using static VALLATIA.Portable.Extensions.StringExtensions;
@@ -74,12 +75,7 @@ namespace VALLATIA.Portable.Serial.Connections
 			}
 		}
 
-		public virtual BluetoothIdentifier BluetoothIdentifier
-		{
-			get { return default(BluetoothIdentifier); }
-		}
-
-		public Fallible<Unit> CheckOpen()
+		public CancellableFallible<Unit> CheckOpen()
 		{
 			if (!IsOpen)
 			{
@@ -88,7 +84,7 @@ namespace VALLATIA.Portable.Serial.Connections
 			return default(Unit);
 		}
 
-		public virtual Fallible<Unit> Close()
+		public virtual CancellableFallible<Unit> Close()
 		{
 			return default(Unit);
 		}
@@ -97,34 +93,34 @@ namespace VALLATIA.Portable.Serial.Connections
 
 		protected abstract bool IsOpen { get; }
 
-		protected abstract Fallible<Unit> Open();
+		protected abstract CancellableFallible<Unit> Open();
 
-		protected virtual Fallible<Unit> OnFlush()
+		protected virtual CancellableFallible<Unit> OnFlush()
 		{
-			return default(Unit).Success<Unit>();
+			return default(Unit);
 		}
 
-		protected abstract Fallible<int> Read(byte[] buffer, int offset, int count, int timeout);
+		protected abstract CancellableFallible<int> Read(byte[] buffer, int offset, int count, int timeout);
 
-		protected abstract Fallible<Unit> Write(byte[] buffer, int offset, int count, int timeout);
+		protected abstract CancellableFallible<Unit> Write(byte[] buffer, int offset, int count, int timeout);
 
 		/// <summary>
 		/// Calls func repeatedly until it yields ACK, Done or an error; Continue means it should
 		/// keep reading.
 		/// </summary>
-		private static Fallible<BytesReadResult> Iterate(Func<Fallible<ByteReadResult>> func)
+		private static CancellableFallible<BytesReadResult> Iterate(Func<CancellableFallible<ByteReadResult>> func)
 		{
 			if (func == null)
 			{
 				throw new ArgumentNullException("func");
 			}
-			Fallible<ByteReadResult> nextOrGiveUpEarly;
-			Fallible<BytesReadResult>? result;
+			CancellableFallible<ByteReadResult> nextOrGiveUpEarly;
+			CancellableFallible<BytesReadResult> result;
 			do
 			{
 				nextOrGiveUpEarly = func();
-				result = nextOrGiveUpEarly.Case<Fallible<BytesReadResult>?>((error, code) =>
-					new Fallible<BytesReadResult>(error, code), r =>
+				result = nextOrGiveUpEarly.Case<ByteReadResult, CancellableFallible<BytesReadResult>>((error, code) =>
+					new Failed<BytesReadResult>(error, code), r =>
 					{
 						switch (r)
 						{
@@ -141,13 +137,13 @@ namespace VALLATIA.Portable.Serial.Connections
 								throw new ArgumentOutOfRangeException("r", r, null);
 						}
 					});
-			} while (!result.HasValue);
-			return result.Value;
+			} while (result == null);
+			return result;
 		}
 
-		private Fallible<Unit> FillBuffers(int timeout)
+		private CancellableFallible<Unit> FillBuffers(int timeout)
 		{
-			return Read(timeout).Fmap(o =>
+			return Read(timeout).Select(o =>
 			{
 				if (o.Length > 0)
 				{
@@ -160,7 +156,7 @@ namespace VALLATIA.Portable.Serial.Connections
 			});
 		}
 
-		private Fallible<Unit> Flush()
+		private CancellableFallible<Unit> Flush()
 		{
 			lock (buffers)
 			{
@@ -169,9 +165,9 @@ namespace VALLATIA.Portable.Serial.Connections
 			return OnFlush();
 		}
 
-		private Fallible<byte[]> Read(int timeout)
+		private CancellableFallible<byte[]> Read(int timeout)
 		{
-			return Read(readBuffer, 0, readBuffer.Length, timeout).Fmap(read =>
+			return Read(readBuffer, 0, readBuffer.Length, timeout).Select(read =>
 			{
 				// Copies only the bytes actually read, because readBuffer is reused by every read.
 				var more = new byte[read];
@@ -180,7 +176,7 @@ namespace VALLATIA.Portable.Serial.Connections
 			});
 		}
 
-		private Fallible<byte> ReadByte(int timeout)
+		private CancellableFallible<byte> ReadByte(int timeout)
 		{
 			var first = DateTime.Now;
 			// Waits until the queue has data, or returns SerialTimeout once the whole wait exceeds
@@ -194,12 +190,12 @@ namespace VALLATIA.Portable.Serial.Connections
 				}
 				try
 				{
-					Fallible<Unit> filled = FillBuffers(timeout);
-					Fallible<byte>? fallible = filled.Case<Fallible<byte>?>((error, code) => new Fallible<byte>(error, code),
+					CancellableFallible<Unit> filled = FillBuffers(timeout);
+					CancellableFallible<byte> fallible = filled.Case<Unit, CancellableFallible<byte>>((error, code) => new Failed<byte>(error, code),
 						_ => null);
-					if (fallible.HasValue)
+					if (fallible != null)
 					{
-						return fallible.Value;
+						return fallible;
 					}
 				}
 				catch (TimeoutException)
@@ -222,12 +218,12 @@ namespace VALLATIA.Portable.Serial.Connections
 			}
 		}
 
-		private Fallible<ByteReadResult> TryReadByte(int timeout, bool log)
+		private CancellableFallible<ByteReadResult> TryReadByte(int timeout, bool log)
 		{
-			return ReadByte(timeout).Case(
+			return ReadByte(timeout).Case<byte, CancellableFallible<ByteReadResult>>(
 					(error, codes) =>
 					{
-						var ret = new Fallible<ByteReadResult>(error, codes);
+						var ret = new Failed<ByteReadResult>(error, codes);
 						if (log)
 						{
 							Logger.D(LogTag.Serial, $"Returning because {ret}");
@@ -259,7 +255,7 @@ namespace VALLATIA.Portable.Serial.Connections
 				);
 		}
 
-		private Fallible<BytesReadResult> TryReadBytes(int timeout, bool log)
+		private CancellableFallible<BytesReadResult> TryReadBytes(int timeout, bool log)
 		{
 			return Iterate(() => TryReadByte(timeout, log));
 		}
@@ -267,10 +263,27 @@ namespace VALLATIA.Portable.Serial.Connections
 		public AsyncFlow<TOut> RoundtripWithTimeoutAsync<TOut>(IRoundtripMessage<TOut> message, CancellationToken token)
 			where TOut : class, IMessage
 		{
+			return RoundtripWithTimeoutAsync(message, read => ControllerBase.SelectTyped<TOut>(read, ErrorCode.SerialBusy), token);
+		}
+
+		public AsyncFlow<Either<TLOut, TROut>> RoundtripWithTimeoutAsync<TLOut, TROut>(IRoundtripMessage<TLOut, TROut> message, CancellationToken token)
+			where TLOut : class, IMessage where TROut : class, IMessage
+		{
+			return RoundtripWithTimeoutAsync(message, read => ControllerBase.SelectTyped<TLOut, TROut>(read, ErrorCode.SerialBusy), token);
+		}
+
+		public AsyncFlow<IMessage> UnsafeRoundtripWithTimeoutAsync(IMessage message, CancellationToken token)
+		{
+			return RoundtripWithTimeoutAsync(message, read => new Success<IMessage>(read), token);
+		}
+
+		private AsyncFlow<TOut> RoundtripWithTimeoutAsync<TOut>(IMessage message, Func<IMessage, CancellableFallible<TOut>> select, CancellationToken token)
+			where TOut : class
+		{
 			// Both coefficients scale the per-type base, e.g. 1.5 x 2 x 8000 ms gives 24000 ms.
 			var localTimeout = (int)(DeviceTypeTimeoutCoefficent*platformTimeoutCoefficent*GetTimeout(message));
 			return SerialTimeoutExtensions.TimeoutAsync(
-				box => RoundtripRetryingH1<TOut>(message, token, box, localTimeout), localTimeout, token);
+				box => RoundtripRetryingH1<TOut>(message, select, token, box, localTimeout), localTimeout, token);
 		}
 		/// <summary>
 		/// Base timeout in milliseconds per message type; types not listed, and messages with no
@@ -330,7 +343,7 @@ namespace VALLATIA.Portable.Serial.Connections
 			}
 		}
 
-		public virtual Fallible<int> WriteFile(Model.ToolUpdate.FileInfo file, int number, Action<int> update, bool log)
+		public virtual CancellableFallible<int> WriteFile(Model.ToolUpdate.FileInfo file, int number, Action<int> update, bool log)
 		{
 			return this.WriteFile(file.Filename, file.Contents, number, update, log);
 		}
@@ -373,17 +386,17 @@ namespace VALLATIA.Portable.Serial.Connections
 			}
 		}
 
-		private Fallible<Messages.Message> ReadMessage(ConcurrentBox<DateTime> box, int timeout, bool log = true)
+		private CancellableFallible<Message> ReadMessage(ConcurrentBox<DateTime> box, int timeout, bool log = true)
 		{
 			while (true)
 			{
 				try
 				{
-					Fallible<BytesReadResult> nextOrGiveUpEarly = TryReadBytes(timeout, log);
-					Fallible<Messages.Message>? result = nextOrGiveUpEarly.Case<Fallible<Messages.Message>?>(
+					CancellableFallible<BytesReadResult> nextOrGiveUpEarly = TryReadBytes(timeout, log);
+					CancellableFallible<Message> result = nextOrGiveUpEarly.Case<BytesReadResult, CancellableFallible<Message>>(
 						(error, codes) =>
 						{
-							var ret = new Fallible<Messages.Message>(error, codes);
+							var ret = new Failed<Message>(error, codes);
 							if (log)
 							{
 								Logger.D(LogTag.Serial, $"Returning because {ret}");
@@ -404,9 +417,9 @@ namespace VALLATIA.Portable.Serial.Connections
 									throw new ArgumentOutOfRangeException("r", r, null);
 							}
 						});
-					if (result.HasValue)
+					if (result != null)
 					{
-						return result.Value;
+						return result;
 					}
 				}
 				catch (TimeoutException)
@@ -446,7 +459,12 @@ namespace VALLATIA.Portable.Serial.Connections
 
 				try
 				{
-					Messages.Message message = Messages.Message.FromEscapedData(buffer, log: log);
+					var parsed = MessageFactory.FromEscapedData(buffer.ToArray().IsEscaped(), log: log);
+					if (!(parsed is Success<Message> success))
+					{
+						return parsed;
+					}
+					Message message = success.Value;
 					if (log)
 					{
 						Logger.D(LogTag.Serial, $"Read message {message}");
@@ -477,8 +495,8 @@ namespace VALLATIA.Portable.Serial.Connections
 			}
 		}
 
-		private CancellableFallible<TOut> RoundtripRetryingH1<TOut>(IMessage message, CancellationToken token, ConcurrentBox<DateTime> box, int timeout)
-			 where TOut : class, IMessage
+		private CancellableFallible<TOut> RoundtripRetryingH1<TOut>(IMessage message, Func<IMessage, CancellableFallible<TOut>> select, CancellationToken token, ConcurrentBox<DateTime> box, int timeout)
+			 where TOut : class
 		{
 			if (message == null)
 			{
@@ -496,14 +514,14 @@ namespace VALLATIA.Portable.Serial.Connections
 					if (token.IsCancellationRequested)
 					{
 						Logger.G("Canceling");
-						return Cancelled<TOut>.Instance;
+						return Cancelled<TOut>.Init();
 					}
 
-					Fallible<TOut> fallible =
+					CancellableFallible<TOut> fallible =
 						(from success in WriteMessage(message, timeout)
 						 from read in ReadMessage(box, timeout)
 						 select new { success, read })
-						.SelectMany(a => ControllerBase.SelectTyped<TOut>(a.read, ErrorCode.SerialBusy),
+						.SelectMany(a => select(a.read),
 							(a, typed) => typed);
 
 					// An H1 with an invalid key type is resent, up to MaximumRetry attempts,
@@ -519,7 +537,7 @@ namespace VALLATIA.Portable.Serial.Connections
 			return $"Received {MaximumRetry} invalid H1 messages";
 		}
 
-		private static bool IsInvalidH1<TOut>(Fallible<TOut> roundtrip) where TOut : class, IMessage
+		private static bool IsInvalidH1<TOut>(CancellableFallible<TOut> roundtrip) where TOut : class
 		{
 			return roundtrip.Case(
 				(error, code) => false,
@@ -530,7 +548,7 @@ namespace VALLATIA.Portable.Serial.Connections
 				});
 		}
 
-		private Fallible<Unit> WriteMessage(IMessage message, int timeout, bool log = true)
+		private CancellableFallible<Unit> WriteMessage(IMessage message, int timeout, bool log = true)
 		{
 			const MessageType Ui = MessageType.UI;
 			try
@@ -543,11 +561,11 @@ namespace VALLATIA.Portable.Serial.Connections
 					Logger.I(LogTag.Serial, $"{Port} Writing {type}");
 				}
 
-				Fallible<Unit> written = Write(message.RawEscaped, 0, message.RawEscaped.Length, timeout);
+				CancellableFallible<Unit> written = Write(message.RawEscaped, 0, message.RawEscaped.Length, timeout);
 
 				if (log)
 				{
-					if (!written.Fmap(_ => true).OrDefault())
+					if (!written.Select(_ => true).OrDefault())
 					{
 						Logger.I(LogTag.Serial, $"{Port} Written [{written}]");
 					}
@@ -558,14 +576,14 @@ namespace VALLATIA.Portable.Serial.Connections
 				return
 						written.SelectMany(
 							success => Flush(), (success, flush) => new { success, flush })
-							.Where(a => AsyncFlow.InjectCode(() =>
+							.Select(a =>
 							{
 								if (log)
 								{
 									Logger.I(LogTag.Serial, $"{Port} Written {message.Type}");
 								}
-							}))
-							.Select(_ => default(Unit));
+								return default(Unit);
+							});
 			}
 			catch (TimeoutException e)
 			{

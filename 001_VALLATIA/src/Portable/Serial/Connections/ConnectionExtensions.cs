@@ -1,20 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using VALLATIA.Cloning.Controller;
 using VALLATIA.Portable;
 using VALLATIA.Portable.ADT;
 using VALLATIA.Portable.ADT.Fallible;
+using VALLATIA.Portable.AsyncFlow;
 using VALLATIA.Portable.Log;
-using VALLATIA.Portable.Messages;
-using VALLATIA.Portable.Messages.KeyInfo;
-using VALLATIA.Portable.Messages.Led;
-using static VALLATIA.Portable.Messages.Led.PL;
-using VALLATIA.Portable.Messages.Update;
+using VALLATIA.Portable.Model.Key;
 using VALLATIA.Portable.Model.Keys;
-using VALLATIA.Portable.Serial.Connections;
-using VALLATIA.Portable.ADT;
-using UD = VALLATIA.Portable.Messages.Update.UD;
+using VALLATIA.Portable.Model.Message;
+using VALLATIA.Portable.Model.Message.KeyInfo;
+using VALLATIA.Portable.Model.Message.Led;
+using static VALLATIA.Portable.Model.Message.Led.PL;
+using VALLATIA.Portable.Model.Message.Update;
+using UD = VALLATIA.Portable.Model.Message.Update.UD;
 
 namespace VALLATIA.Portable.Serial.Connections
 {
@@ -43,7 +42,7 @@ namespace VALLATIA.Portable.Serial.Connections
             this IConnection serial, IRoundtripMessage<TOut> message, System.Threading.CancellationToken token
         ) where TOut : class, IResultMessage =>
             serial.RoundtripWithTimeoutAsync(message, token)
-                  .SelectMany(cast => AsyncFlow.LiftFlow(cast.Result),
+                  .SelectMany(cast => AsyncFlowExtensions.LiftFlow(cast.Result),
                               (cast, success) => cast);
 
         /// <summary>
@@ -74,8 +73,8 @@ namespace VALLATIA.Portable.Serial.Connections
         /// With 150 bytes: UD 0-63, UD 64-127, then UE 64-149 is not sent; UE carries bytes
         /// 128-149. Empty content sends only a UE with no data.
         /// </summary>
-        public static Fallible<int> WriteFile(IUpdateConnection serial, string name, byte[] content, int number, Action<int> update, bool log) =>
-            serial.CheckOpen().Select(_ =>
+        public static CancellableFallible<int> WriteFile(this IUpdateConnection serial, string name, byte[] content, int number, Action<int> update, bool log) =>
+            serial.CheckOpen().SelectMany<Unit, int>(_ =>
             {
                 var source = content;
                 try
@@ -153,7 +152,7 @@ namespace VALLATIA.Portable.Serial.Connections
                         counter += 64;
                     }
 
-                    return 0.Success();
+                    return 0;
                 }
                 catch (TimeoutException)
                 {
@@ -179,7 +178,7 @@ namespace VALLATIA.Portable.Serial.Connections
         /// negative remainder and falls to Four.
         /// </summary>
         private static Led GetLeds(int number) =>
-            number % 3 switch
+            (number % 3) switch
             {
                 0 => Led.Two,
                 1 => Led.Three,

@@ -1,7 +1,6 @@
-using VALLATIA.Cloning.Controller;
+using VALLATIA.Portable.ADT.Either;
 using VALLATIA.Portable.ADT.Fallible;
-using VALLATIA.Portable.Application;
-using VALLATIA.Portable.Messages;
+using VALLATIA.Portable.Model.Message;
 using VALLATIA.Portable.Model.ToolUpdate;
 using VALLATIA.Portable.ADT;
 using System;
@@ -14,8 +13,6 @@ namespace VALLATIA.Portable.Serial.Connections
   /// </summary>
   public interface IConnection
   {
-    BluetoothIdentifier BluetoothIdentifier { get; }
-
     /// <summary>
     /// A multiplier applied to timeouts for this device type.
     /// </summary>
@@ -26,7 +23,7 @@ namespace VALLATIA.Portable.Serial.Connections
     /// <summary>
     /// Returns a failure instead of throwing when closing fails.
     /// </summary>
-    Fallible<Unit> Close();
+    CancellableFallible<Unit> Close();
 
     /// <summary>
     /// Sends the message and waits for its reply of type TOut, with a timeout. The token cancels
@@ -35,10 +32,21 @@ namespace VALLATIA.Portable.Serial.Connections
     AsyncFlow<TOut> RoundtripWithTimeoutAsync<TOut>(IRoundtripMessage<TOut> message, CancellationToken token) where TOut : class, IMessage;
 
     /// <summary>
+    /// As above, for a request answered by either of two message types.
+    /// </summary>
+    AsyncFlow<Either<TLOut, TROut>> RoundtripWithTimeoutAsync<TLOut, TROut>(IRoundtripMessage<TLOut, TROut> message, CancellationToken token)
+      where TLOut : class, IMessage where TROut : class, IMessage;
+
+    /// <summary>
+    /// As above, taking whatever message comes back.
+    /// </summary>
+    AsyncFlow<IMessage> UnsafeRoundtripWithTimeoutAsync(IMessage message, CancellationToken token);
+
+    /// <summary>
     /// Writes the file and reports progress through the callback. The result is a count on success
     /// and a failure otherwise.
     /// </summary>
-    Fallible<int> WriteFile(FileInfo file, int number, Action<int> progress, bool log = false);
+    CancellableFallible<int> WriteFile(FileInfo file, int number, Action<int> progress, bool log = false);
   }
 
   /// <summary>
@@ -49,7 +57,7 @@ namespace VALLATIA.Portable.Serial.Connections
     /// <summary>
     /// Returns a failure when the connection is not open.
     /// </summary>
-    Fallible<Unit> CheckOpen();
+    CancellableFallible<Unit> CheckOpen();
 
     /// <summary>
     /// Sends a message and waits for its reply within the timeout; returns true if a reply arrived.

@@ -14,7 +14,7 @@ namespace VALLATIA.Portable.Serial.Connections
         /// SocketException both map to SerialDetached. The name test avoids a compile-time
         /// dependency on the socket type.
         /// </summary>
-        public static Fallible<T> Timeout<T>(this Func<Fallible<T>> action, Int32 timeout)
+        public static CancellableFallible<T> Timeout<T>(this Func<CancellableFallible<T>> action, Int32 timeout)
         {
             var task = Task.Run(() =>
             {
@@ -82,11 +82,11 @@ namespace VALLATIA.Portable.Serial.Connections
             {
                 // Cancellation returns Cancelled, not the SerialDetached value that CancelTask
                 // sets.
-                return Cancelled<T>.Instance;
+                return Cancelled<T>.Init();
             }
             else if (task == timeoutTask)
             {
-                Log.Logger.G($"Elapsed {timeoutTask.Result}", callerMember, path);
+                Log.Logger.G($"Elapsed {timeoutTask.Result} in {callerMember} ({path})");
                 return Log.ErrorCode.SerialTimeout;
             }
             else

@@ -3,7 +3,6 @@ using VALLATIA.Portable.ADT.Either;
 using VALLATIA.Portable.ADT.Fallible;
 using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Model.Message;
-using VALLATIA.Portable.Model.Platform;
 using VALLATIA.Portable.Model.ToolUpdate;
 using VALLATIA.Portable.Serial.Connections;
 using System;
@@ -98,7 +97,7 @@ namespace VALLATIA.Portable.Serial.Fake
                 case MessageType.HT:
                     return new Success<IMessage>(ht);
                 case MessageType.HighLevelAck:
-                    return new Success<IMessage>(Led.HL.Success);
+                    return new Success<IMessage>(Model.Message.Led.HL.Success);
                 case MessageType.Nack:
                     return new Nack('A');
             }

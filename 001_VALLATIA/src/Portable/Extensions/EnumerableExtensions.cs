@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace VALLATIA.Portable.Extensions
+{
+    public static class EnumerableExtensions
+    {
+        /// <summary>
+        /// The head, then the tail.
+        /// </summary>
+        public static IEnumerable<T> Cons<T>(T head, IEnumerable<T> tail) => head.Singleton().Concat(tail);
+
+        public static IEnumerable<T> Singleton<T>(this T value)
+        {
+            yield return value;
+        }
+
+        /// <summary>
+        /// The matching items and the rest, read from one pass over the source.
+        /// </summary>
+        public static Tuple<IEnumerator<T>, IEnumerator<T>> Partition<T>(this IEnumerable<T> source, Func<T, bool> partitioner) =>
+            PartitionEnumerable<T>.GetEnumerators(source, partitioner);
+
+        /// <summary>
+        /// Same length and same items in the same order; two nulls are equal.
+        /// </summary>
+        public static bool ArrayEquals<T>(this T[] left, T[] right) =>
+            left == null ? right == null : right != null && left.SequenceEqual(right);
+    }
+}
