@@ -8,7 +8,7 @@ namespace VALLATIA.Portable.Model.Message
   /// </summary>
   public interface IMessage
   {
-    byte[] RawEscaped { get; }
+    EscapedData RawEscaped { get; }
 
     byte[] RawUnescaped { get; }
 

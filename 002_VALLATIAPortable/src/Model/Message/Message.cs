@@ -29,7 +29,7 @@ namespace VALLATIA.Portable.Model.Message
 			var body = Join((byte)name[0], (byte)name[1], Payload);
 			var checksum = Checksum(body);
 			RawUnescaped = Join(STX, body, checksum, ETX);
-			RawEscaped = Join(STX, Escape(Join(body, checksum)).ToArray(), ETX);
+			RawEscaped = Join(STX, Escape(Join(body, checksum)).ToArray(), ETX).IsEscaped();
 		}
 
 		/// <summary>
@@ -39,7 +39,8 @@ namespace VALLATIA.Portable.Model.Message
 		{
 			Type = type;
 			Payload = new byte[0];
-			RawEscaped = RawUnescaped = raw;
+			RawUnescaped = raw;
+			RawEscaped = raw.IsEscaped();
 		}
 
 		/// <summary>
@@ -47,7 +48,7 @@ namespace VALLATIA.Portable.Model.Message
 		/// </summary>
 		public byte[] Payload { get; }
 
-		public byte[] RawEscaped { get; }
+		public EscapedData RawEscaped { get; }
 
 		public byte[] RawUnescaped { get; }
 

@@ -561,7 +561,8 @@ namespace VALLATIA.Portable.Serial.Connections
 					Logger.I(LogTag.Serial, $"{Port} Writing {type}");
 				}
 
-				CancellableFallible<Unit> written = Write(message.RawEscaped, 0, message.RawEscaped.Length, timeout);
+				var raw = message.RawEscaped.ToArray();
+				CancellableFallible<Unit> written = Write(raw, 0, raw.Length, timeout);
 
 				if (log)
 				{

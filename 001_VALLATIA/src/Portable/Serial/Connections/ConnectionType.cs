@@ -23,6 +23,11 @@ namespace VALLATIA.Portable.Serial.Connections
     /// <summary>
     /// A Bluetooth HM-07 (BC6) connection.
     /// </summary>
-    BluetoothClassic = 3
+    BluetoothClassic = 3,
+
+    /// <summary>
+    /// The Bluetooth serial port profile: the classic connection.
+    /// </summary>
+    Bluetooth = BluetoothClassic
   }
 }
