@@ -185,7 +185,7 @@ namespace VALLATIA.Stubs.Server
 				case "GET users/myprofile": return Json(Profile(Auth(request)));
 				case "POST users/myprofile": return Json(SaveProfile(Auth(request), (JObject)Camel(Body(request))));
 				case "GET models": return Json(db["models"] ?? new JObject());
-				case "POST crack_service": return Json(Crack(request, Body(request)));
+				case "POST crack_service": return Json(Crack(request, (JObject)Camel(Body(request))));
 				case "POST api/recharge_codes/consume": return Json(Recharge(Auth(request), (string)Body(request)["code"]));
 				case "POST api/precoding/years": return Json(Years(Auth(request)));
 				case "POST download/new_request": return Text(NewRequest(request));
@@ -402,6 +402,11 @@ namespace VALLATIA.Stubs.Server
 					string Mac(string m) => new string((m ?? "").Where(Uri.IsHexDigit).ToArray()).ToUpperInvariant();
 					var found = Arr(db, "accessories").FirstOrDefault(a => Mac((string)a["mac"]) == Mac((string)body["mac"])) ?? throw new Fail(404, "Unknown accessory");
 					ok["serial"] = $"{found["model"]}|{found["serial"]}";
+					return ok;
+				case "helo":
+					return ok;
+				case "ext_serial":
+					ok["serial"] = Arr(db, "obdDevices").FirstOrDefault(d => Same((string)d["extSerial"], (string)body["ext_serial"]))?["serial"] ?? throw new Fail(404, "Unknown device");
 					return ok;
 				default:
 					throw new Fail(400, "Unknown cmd " + cmd);

@@ -3,12 +3,14 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using VALLATIA.Portable.ADT.Fallible;
+using VALLATIA.Portable.Application.ServerUtils;
+using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Log;
 using VALLATIA.Portable.Model;
+using VALLATIA.Portable.Model.Tool;
 using VALLATIA.Portable.Controller.Pages;
 using VALLATIA.Portable.Server;
 using Newtonsoft.Json.Linq;
-using VALLATIA.Portable.Shared.Server;
 using VALLATIA.Portable.Properties;
 
 namespace VALLATIA.Portable.Application
@@ -20,7 +22,7 @@ namespace VALLATIA.Portable.Application
         private static readonly object CacheLock = new object();
         private static ApplicationPersistenceStringCache BluetoothSerialCache;
 
-        public static string GetBluetoothSerialByAddress(this IApplication application, BluetoothAddress address)
+        public static string GetBluetoothSerialByAddress(this IServerUtils utils, BluetoothAddress address)
         {
             if (address.Value == null)
             {
@@ -28,27 +30,32 @@ namespace VALLATIA.Portable.Application
             }
             lock (CacheLock)
             {
-                BluetoothSerialCache = BluetoothSerialCache?? new ApplicationPersistenceStringCache(application, GetBluetoothSerialByAddressFromServer);
+                BluetoothSerialCache = BluetoothSerialCache?? new ApplicationPersistenceStringCache(utils, GetBluetoothSerialByAddressFromServer);
                 return BluetoothSerialCache.TryGetValueWithDefault(ByteArraySerializer.Convert(address.Value), "...");
             }
         }
 
-        private static AsyncFlow<string> GetBluetoothSerialByAddressFromServer(IApplication application, string address)
+        private static AsyncFlow<string> GetBluetoothSerialByAddressFromServer(IServerUtils utils, string address)
         {
-            var client = application.Http.GetClient();
-            var message = client.CreateJSONMessage(null);
+            var message = utils.CreateJSONMessage(null);
             message["cmd"] = "accessory_serial";
             message["model"] = Invariant.MiniBle;
             message["mac"] = address;
-            var pair =
-                from token in AsyncFlow.LiftFlow(application.Persistence.RetrieveToken())
-                from stream in VALLATIA.Portable.Server.HttpClientJSONExtensions.PostJSONAsync("crack_service", message, CancellationToken.None, token, true)
-                select Tuple.Create(token, stream);
-
             return
-                from pair1 in pair
-                from json in pair1.Item2.ReceiveJSONAsync(CancellationToken.None, _ => { })
+                from json in utils.PostJSONRoundtripAsync("crack_service", message)
                 select ((object) json["serial"]).ToString();
+        }
+
+        /// <summary>
+        /// The serial of the OBD device with the serial ID of its USB link (8 hex digits), as the
+        /// server knows it.
+        /// </summary>
+        public static AsyncFlow<string> GetSerialFromExtSerial(this IServerUtilsApplication application, string extSerial)
+        {
+            var utils = application.ToServerUtils();
+            var message = utils.CreateJSONMessage("ext_serial");
+            message["ext_serial"] = extSerial;
+            return utils.PostJSONRoundtripAsync("crack_service", message).Select(json => (string)json["serial"]);
         }
 
         #endregion

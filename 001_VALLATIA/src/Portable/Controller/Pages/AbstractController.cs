@@ -1,14 +1,17 @@
 using System;
 using System.Threading.Tasks;
 using VALLATIA.Portable.Application;
+using VALLATIA.Portable.Application.ServerUtils;
 using VALLATIA.Portable.View.Pages;
 
 namespace VALLATIA.Portable.Controller.Pages
 {
-    public abstract class AbstractController<TP, TN> where TP : class, IPage where TN : class, Application.INavigationPage
+    public abstract class AbstractController<TP, TN> : IServerUtils where TP : class, IPage where TN : class, Application.INavigationPage
     {
         protected IApplication<TN> Application { get; }
         protected TP Page { get; }
+
+        IServerUtilsApplication IServerUtils.Application => Application;
 
         protected AbstractController(IApplication<TN> application, TP page)
         {

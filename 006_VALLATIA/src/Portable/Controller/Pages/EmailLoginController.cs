@@ -7,6 +7,7 @@ using VALLATIA.Portable.ADT.Fallible;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Application.Interfaces;
 using VALLATIA.Portable.Application.ServerUtils;
+using VALLATIA.Portable.AsyncFlow;
 using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Log;
 using VALLATIA.Portable.Model;
@@ -44,6 +45,34 @@ namespace VALLATIA.Portable.Controller.Pages
 			{
 				//we don't care
 			}
+		}
+
+		/// <summary>
+		/// Logs in with the data the app that started this one handed over, if it did.
+		/// </summary>
+		public static Task CheckIfChainAndLoginAsync(this IServerUtils utils, IApplication application)
+		{
+			if (application is ICloningApplication cloning && cloning.TryGetChainData(out var chainData))
+				return utils.TryLoginWithChainData(cloning, chainData);
+			return Task.FromResult(0);
+		}
+
+		/// <summary>
+		/// The chain data is the token of the user the other app has signed in. It is stored and
+		/// tried with the server; then the app goes on as after a login, without the pages of the
+		/// account (<see cref="IApplicationUI.HasChainFile"/>). A refused token is logged.
+		/// </summary>
+		public static async Task TryLoginWithChainData(this IServerUtils utils, ICloningApplication application, string chainData)
+		{
+			var login = await utils.FetchAndStoreTokenFlow(new JObject {{"token", chainData}})
+				.Where(_ => utils.Helo());
+			if (login is Failed<string> failed)
+			{
+				await Logger.E(failed.Code, failed.Error);
+				return;
+			}
+			application.UI.Invoke(application.UI.HasChainFile);
+			await CloningEmailLoginController.GoOnAfterLoginAsync(application);
 		}
 	}
 

@@ -13,7 +13,7 @@ namespace VALLATIA.Portable.Controller.Pages.Profile.States
         /// Gets an user data asynchronously.
         /// </summary>
         /// <param name="utils">Server utilities</param>
-        public static AsyncFlow<User> GetUserDataAsync(IServerUtils utils)
+        public static AsyncFlow<User> GetUserDataAsync(this IServerUtils utils)
         {
             // The server's JSON response for the signed-in user's profile is mapped to a User as
             // part of the flow.
