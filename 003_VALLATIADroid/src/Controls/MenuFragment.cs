@@ -73,7 +73,7 @@ namespace VALLATIA.Droid.Controls
                         return diagnosticsLabel;
                     if (page is CloningPage.EmailLogin)
                         return logoutLabel;
-                    if (page is CloningPage.Login || page is CloningPage.Registration || page is CloningPage.Settings || page is CloningPage.ActionChoice)
+                    if (page is CloningPage.Login || page is CloningPage.Registration || page is CloningPage.Settings || page is CloningPage.ActionChoice || page is CloningPage.Eeprom)
                         return null;
                     if (page is CloningPage.Main)
                         return mainLabel;
@@ -100,7 +100,7 @@ namespace VALLATIA.Droid.Controls
                 , colors
                 , writeLabel
                 , precodingTreeLabel
-                , obdLabel
+                , obdLabel: obdLabel
             );
 
             return view;

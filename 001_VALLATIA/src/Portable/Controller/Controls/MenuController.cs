@@ -16,16 +16,6 @@ using VALLATIA.Portable.Properties;
 
 namespace VALLATIA.Portable.Controller.Controls
 {
-    public struct ColorData
-    {
-        public Color ActiveBackground { get; set; }
-        public Color ActiveText { get; set; }
-        public Color Background { get; set; }
-        public Color SelectedBackground { get; set; }
-        public Color SelectedText { get; set; }
-        public Color Text { get; set; }
-    }
-
     public static class MenuController
     {
         public static MenuController<TN, TL> Create<TN, TL>(

@@ -6,10 +6,9 @@ using VALLATIA.Portable.Application.Interfaces;
 using VALLATIA.Portable.Controller.Pages;
 using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Log;
-using VALLATIA.Portable.Model.ServerSettingState;
 using VALLATIA.Portable.Model.UI;
 using VALLATIA.Portable.Properties;
-using VALLATIA.Portable.ServerUtils.Interfaces;
+using VALLATIA.Portable.View.Controller;
 using VALLATIA.Portable.View.Controls;
 using VALLATIA.Portable.View.Reactive;
 // ReSharper disable AccessToModifiedClosure
@@ -66,7 +65,7 @@ namespace VALLATIA.Portable.Controller.Controls
             var helper = application.Navigation.Helper;
             // Menu pages with no label are left out. The label becomes the dictionary key, so two
             // pages sharing one label would collide.
-            var dictionary = helper.MenuPages.Select(p => (labelForPage(p), p)).Where(t => t.Item1 != null).ToDictionary();
+            var dictionary = helper.MenuPages.Select(p => (labelForPage(p), p)).Where(t => t.Item1 != null).ToDictionary(t => t.Item1, t => t.Item2);
             labels = dictionary.Keys.ToArray();
 
             foreach (var pair in dictionary)
@@ -133,7 +132,7 @@ namespace VALLATIA.Portable.Controller.Controls
         private void SetupFeatureLabelHidden(TL label, TN page, string feature)
         {
             if (label == null || page == null) return;
-            application.Serial.Controller.ToolInfoObservable.Select(pair => pair.Item1 != null && pair.Item2?.Contains(feature) == true).ObserveOn(label).Link(label, (l, value) =>
+            application.Serial.Controller.ToolInfoObservable.Select(pair => pair.Item1 != null && pair.Item2?.Contains(feature) == true).ObserveOn(label).Link((l, value) =>
             {
                 l.Visible.Value = value;
             });
@@ -169,7 +168,7 @@ namespace VALLATIA.Portable.Controller.Controls
                 SetForegrounds();
                 SetBackgrounds();
             };
-            application.Serial.Controller.ToolInfoObservable.Select(pair => (pair, showLock: pair.Item1 == null || pair.Item2?.Contains(feature) != true)).Select(t => t.showLock).ObserveOn(label).Link(label, (l, value) =>
+            application.Serial.Controller.ToolInfoObservable.Select(pair => (pair, showLock: pair.Item1 == null || pair.Item2?.Contains(feature) != true)).Select(t => t.showLock).ObserveOn(label).Link((l, value) =>
             {
                 // The lock can only be cleared, never set again: once lockVisible is false, this
                 // handler makes no more changes.

@@ -1,6 +1,6 @@
 using System;
 
-namespace VALLATIA.Portable.Controller.Controls
+namespace VALLATIA.Portable.Model.UI
 {
   /// <summary>
   /// A colour as four bytes in the order alpha, red, green, blue, each 0 to 255. The default value
