@@ -4,6 +4,7 @@ using JetBrains.Annotations;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Application.ServerUtils;
 using VALLATIA.Portable.Extensions;
+using VALLATIA.Portable.Log;
 using VALLATIA.Portable.View.Controls;
 using VALLATIA.Portable.View.Pages;
 using VALLATIA.Portable.View.Reactive;

@@ -1,12 +1,12 @@
-namespace VALLATIA.Cloning.Controller.ToolUpdate.States
+namespace VALLATIA.Portable.Model.UI
 {
     /// <summary>
     /// Steps of a tool update. The values rise in step order from 1 to 100, and Error is 0.
     /// </summary>
-    public enum UpdateStatus
+    public enum UpdateStep
     {
         /// <summary>
-        /// Zero is also the default value of an unset UpdateStatus, so an uninitialised field reads
+        /// Zero is also the default value of an unset UpdateStep, so an uninitialised field reads
         /// as Error.
         /// </summary>
         Error = 0,
@@ -15,15 +15,19 @@ namespace VALLATIA.Cloning.Controller.ToolUpdate.States
 
         SendingRequest = 6,
 
-        DownloadingUpdate = 12,
+        FirmwareDownload = 12,
 
-        SendingAcknowledgment = 18,
+        FirmwareWrite = 18,
 
         StartingCopy = 24,
 
         CopyingFiles = 30,
 
         WaitingForDeviceReboot = 36,
+
+        RebootingDevice = 37,
+
+        RestartingInRecoveryMode = 38,
 
         /// <summary>
         /// The last value; no step has a higher number.

@@ -1,25 +1,29 @@
-using System.Threading;
-using System.Threading.Tasks;
 using VALLATIA.Portable.ADT.Fallible;
+using VALLATIA.Portable.AsyncFlow;
 using VALLATIA.Portable.Log;
+using VALLATIA.Portable.Model.UI;
 
-namespace VALLATIA.Cloning.Controller.ToolUpdate.States
+namespace VALLATIA.Portable.Controller.Update.States.Firmware
 {
-    public sealed class CreateRequestState : IUpdateState
+    /// <summary>
+    /// Sends the tool's data to the update service; its answer is the id of the update request.
+    /// </summary>
+    public sealed class CreateRequestState : State<FirmwareUpdateController>
     {
         private readonly string fileContents;
 
-        public CreateRequestState(string fileContents)
+        public CreateRequestState(FirmwareUpdateController controller, string fileContents) : base(controller)
         {
             this.fileContents = fileContents;
         }
 
-        public Task<Fallible<IUpdateState>> RunAsync(UpdateController controller, CancellationToken token)
+        public override AsyncFlow<IState> RunFlow()
         {
-            controller.UpdateStatus(UpdateStatus.SendingRequest);
+            Controller.UpdateStep(UpdateStep.SendingRequest);
             return "download/new_request"
                 .UploadFileRoundtripAsync("884prova.cks", fileContents)
-                .Select<string, IUpdateState>(requestId => new DownloadState(requestId))
+                .LiftFlow()
+                .Select(requestId => (IState)new DownloadState(Controller, requestId))
             ;                
         }
     }

@@ -1,4 +1,5 @@
 using VALLATIA.Portable.ADT.Fallible;
+using VALLATIA.Portable.AsyncFlow;
 using VALLATIA.Portable.Model.UI;
 
 namespace VALLATIA.Portable.Controller.Update.States.Firmware
@@ -23,8 +24,8 @@ namespace VALLATIA.Portable.Controller.Update.States.Firmware
 
 			// The confirmation response is discarded; only a successful round trip leads on to
 			// FirmwareWriteState with the downloaded bytes.
-			return AsyncFlow.LiftFlow(UpdateStateExtensions.UpdateGetRoundtripAsync(url))
-				.Select<IState>(success => new FirmwareWriteState(Controller, stream));
+			return AsyncFlowExtensions.LiftFlow(UpdateStateExtensions.UpdateGetRoundtripAsync(url))
+				.Select(success => (IState)new FirmwareWriteState(Controller, stream));
 		}
 	}
 }

@@ -1,4 +1,4 @@
-namespace VALLATIA.Cloning.Controller.ToolUpdate.States
+namespace VALLATIA.Portable.Controller.Update.States.Firmware
 {
     using System;
     using System.Collections.Generic;
@@ -10,23 +10,31 @@ namespace VALLATIA.Cloning.Controller.ToolUpdate.States
     using System.Threading.Tasks;
     using VALLATIA.Portable.ADT.Fallible;
     using VALLATIA.Portable.Application;
+    using VALLATIA.Portable.Application.Interfaces;
     using VALLATIA.Portable.Extensions;
     using VALLATIA.Portable.Extensions.Async;
     using VALLATIA.Portable.Log;
-    using VALLATIA.Portable.Messages.Update;
+    using VALLATIA.Portable.Model.Message;
+    using VALLATIA.Portable.Model.Tool;
+    using VALLATIA.Portable.Model.UI;
     using VALLATIA.Portable.Model;
     using VALLATIA.Portable.Serial.Connections;
     using VALLATIA.Portable;
     using VALLATIA.Portable.ADT;
     using VALLATIA.Portable.Properties;
     using FileInfo = VALLATIA.Portable.Model.ToolUpdate.FileInfo;
+    using ToolInfo = VALLATIA.Portable.Model.ToolInfoWithConnection;
 
-    public sealed class FirmwareUpdateState : IUpdateState
+    /// <summary>
+    /// Copies the files of the downloaded archive to the tool, the firmware last.
+    /// </summary>
+    public sealed class FirmwareWriteState : State<FirmwareUpdateController>
     {
-        public FirmwareUpdateState(byte[] stream) => this.stream = stream ?? throw new ArgumentNullException(nameof(stream));
+        public FirmwareWriteState(FirmwareUpdateController controller, byte[] stream) : base(controller) => this.stream = stream ?? throw new ArgumentNullException(nameof(stream));
 
-        /// <inheritdoc/>
-        public async Task<Fallible<IUpdateState>> RunAsync(UpdateController controller, CancellationToken token)
+        public override AsyncFlow<IState> RunFlow() => RunAsync(Controller, Controller.CancellationToken);
+
+        private async Task<CancellableFallible<IState>> RunAsync(FirmwareUpdateController controller, CancellationToken token)
         {
             if (controller == null)
             {
@@ -34,7 +42,7 @@ namespace VALLATIA.Cloning.Controller.ToolUpdate.States
             }
 
             Logger.D(LogTag.DeviceUpdate, "Opening archive");
-            controller.UpdateStatus(UpdateStatus.StartingCopy, null);
+            controller.UpdateStep(UpdateStep.StartingCopy, null);
             Tuple<ErrorCode?, string> failure = null;
             try
             {
@@ -63,11 +71,11 @@ namespace VALLATIA.Cloning.Controller.ToolUpdate.States
                     await CopyEntriesAsync(controller, files, token);
                 }
 
-                controller.UpdateStatus(UpdateStatus.UpdateCompleted, null);
+                controller.UpdateStep(UpdateStep.UpdateCompleted, null);
             }
             catch (FailureException e)
             {
-                failure = Tuple.Create(e.Code, e.Message);
+                failure = Tuple.Create<ErrorCode?, string>(e.Code, e.Message);
             }
 
             if (failure != null)
@@ -75,7 +83,7 @@ namespace VALLATIA.Cloning.Controller.ToolUpdate.States
                 await controller.FailAsync(failure.Item1 ?? ErrorCode.Unknown, failure.Item2);
             }
 
-            return FallibleExtensions.Success<IUpdateState>(null);
+            return FallibleExtensions.Success<IState>(null);
         }
 
         private static bool IsFirmware(string filename)
@@ -88,7 +96,7 @@ namespace VALLATIA.Cloning.Controller.ToolUpdate.States
             return filename.StartsWith("AGG", StringComparison.Ordinal) || filename.StartsWith("UFW", StringComparison.Ordinal);
         }
 
-        private static async Task CopyEntriesAsync(UpdateController controller, IReadOnlyList<FileInfo> files, CancellationToken token)
+        private static async Task CopyEntriesAsync(FirmwareUpdateController controller, IReadOnlyList<FileInfo> files, CancellationToken token)
         {
             if (controller == null)
             {
@@ -126,7 +134,7 @@ namespace VALLATIA.Cloning.Controller.ToolUpdate.States
                         async t =>
                         {
                             // At this point, we send the update notification.
-                            controller.UpdateStatus(t.Item1, t.Item2);
+                            controller.UpdateStep(t.Item1, t.Item2);
 
                             await Task.Delay(5 * 1000, token); // 5s for file "close"
                             return true;
@@ -147,12 +155,12 @@ namespace VALLATIA.Cloning.Controller.ToolUpdate.States
                 catch (IOException e)
                 {
                     Logger.D(LogTag.DeviceUpdate, e);
-                    controller.UpdateStatus(UpdateStatus.Error, null);
+                    controller.UpdateStep(UpdateStep.Error, null);
                 }
             }
         }
 
-        private static async Task<ToolInfo> RefreshToolAsync(UpdateController controller, ToolInfo tool, CancellationToken token)
+        private static async Task<ToolInfo> RefreshToolAsync(FirmwareUpdateController controller, ToolInfo tool, CancellationToken token)
         {
             if (controller == null)
             {
@@ -197,8 +205,7 @@ namespace VALLATIA.Cloning.Controller.ToolUpdate.States
                 return DeviceUpdateMethod.CopyThenReboot;
             }
 
-            if (tool.ConnectionType == ToolInterface.Disk
-                && tool.DiskName != null)
+            if (tool.DiskName != null)
             {
                 return DeviceUpdateMethod.PKThenCopy;
             }
@@ -230,8 +237,8 @@ namespace VALLATIA.Cloning.Controller.ToolUpdate.States
             return parts.Length == 2 && int.TryParse(parts[0], out major) && int.TryParse(parts[1], out minor);
         }
 
-        private static async Task<Fallible<(UpdateStatus, double)>> CopyEntryAsync(
-            UpdateController controller,
+        private static async Task<Fallible<(UpdateStep, double)>> CopyEntryAsync(
+            FirmwareUpdateController controller,
             ToolInfo tool,
             FileInfo file,
             int i,
@@ -253,10 +260,10 @@ namespace VALLATIA.Cloning.Controller.ToolUpdate.States
             double endPercent = 24d + (76d * (i + 1) / count);
 
             // The 24% is arbitrary - indicates that some work is being done
-            controller.UpdateStatus(UpdateStatus.CopyingFiles, startPercent);
+            controller.UpdateStep(UpdateStep.CopyingFiles, startPercent);
 
             Logger.D(LogTag.DeviceUpdate, $"Copying {file.Filename}");
-            var status = updateMethod == DeviceUpdateMethod.PKThenCopy ? UpdateStatus.RebootingDevice : UpdateStatus.RestartingInRecoveryMode;
+            var status = updateMethod == DeviceUpdateMethod.PKThenCopy ? UpdateStep.RebootingDevice : UpdateStep.RestartingInRecoveryMode;
             return (updateMethod == DeviceUpdateMethod.UX
                 ? CopyWithUX(controller, tool, file, i, token, startPercent, endPercent)
                 : await CopyWithoutUXAsync(controller, tool, file, token))
@@ -300,10 +307,11 @@ namespace VALLATIA.Cloning.Controller.ToolUpdate.States
             }
         }
 
-        private static async Task<Fallible<Unit>> CopyWithoutUXAsync(UpdateController controller, ToolInfo tool, FileInfo file, CancellationToken token)
+        private static async Task<Fallible<Unit>> CopyWithoutUXAsync(FirmwareUpdateController controller, ToolInfo tool, FileInfo file, CancellationToken token)
         {
             var app = controller.Application;
-            string source = PC.Application.PCApplicationFilesystem.SaveTempFile(file.Filename, file.Contents, CancellationToken.None);
+            string source = Path.Combine(Path.GetTempPath(), file.Filename);
+            File.WriteAllBytes(source, file.Contents);
 
             if (string.IsNullOrWhiteSpace(tool?.RootPath))
             {
@@ -325,7 +333,7 @@ namespace VALLATIA.Cloning.Controller.ToolUpdate.States
             return default(Unit);
         }
 
-        private static Fallible<Unit> CopyWithUX(UpdateController controller, ToolInfo tool, FileInfo file, int number, CancellationToken token, double startPercent, double endPercent)
+        private static Fallible<Unit> CopyWithUX(FirmwareUpdateController controller, ToolInfo tool, FileInfo file, int number, CancellationToken token, double startPercent, double endPercent)
         {
             IConnection connection = tool.Connection;
             if (connection == null)
@@ -334,7 +342,7 @@ namespace VALLATIA.Cloning.Controller.ToolUpdate.States
             }
 
             Logger.G($"Copy start for {file.Filename} at {DateTime.Now}");
-            controller.UpdateStatus(UpdateStatus.CopyingFiles, startPercent);
+            controller.UpdateStep(UpdateStep.CopyingFiles, startPercent);
             var lastPercent = 0;
             var result = connection.WriteFile(file, number, progress: newPercent =>
                 {
@@ -344,8 +352,8 @@ namespace VALLATIA.Cloning.Controller.ToolUpdate.States
                     }
 
                     lastPercent = newPercent;
-                    controller.UpdateStatus(UpdateStatus.CopyingFiles, startPercent + (newPercent * (endPercent - startPercent) / 100));
-                }, isDebug: VersionInfo.IsDebug).Select(_ => default(Unit));
+                    controller.UpdateStep(UpdateStep.CopyingFiles, startPercent + (newPercent * (endPercent - startPercent) / 100));
+                }, log: VersionInfo.IsDebug) is Failed<int> failed ? new Fallible<Unit>(failed.Error, failed.Code) : new Fallible<Unit>(Unit.Instance);
             Logger.G($"File {file.Filename} written");
             try
             {
@@ -379,7 +387,7 @@ namespace VALLATIA.Cloning.Controller.ToolUpdate.States
             return true;
         }
 
-        private static List<FileInfo> Uncompress(UpdateController controller, IEnumerable<ZipArchiveEntry> entries)
+        private static List<FileInfo> Uncompress(FirmwareUpdateController controller, IEnumerable<ZipArchiveEntry> entries)
         {
             if (entries == null)
             {
@@ -404,7 +412,7 @@ namespace VALLATIA.Cloning.Controller.ToolUpdate.States
                 catch (IOException e)
                 {
                     Logger.D(LogTag.DeviceUpdate, e);
-                    controller.UpdateStatus(UpdateStatus.Error, null);
+                    controller.UpdateStep(UpdateStep.Error, null);
                 }
             }
 
@@ -442,7 +450,7 @@ namespace VALLATIA.Cloning.Controller.ToolUpdate.States
                 : default;
         }
 
-        private List<FileInfo> Uncompress(UpdateController controller)
+        private List<FileInfo> Uncompress(FirmwareUpdateController controller)
         {
             using (var memoryStream = new MemoryStream(this.stream))
             {

@@ -10,16 +10,16 @@ using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Log;
 using VALLATIA.Portable.Server;
 
-namespace VALLATIA.Cloning.Controller.ToolUpdate
+namespace VALLATIA.Portable.Controller.Update.States.Firmware
 {
     public static class UpdateStateExtensions
     {
-        const int Port = 80;
-        const string Server = "updates.vendor.example";
+        /// <summary>
+        /// The update service is the web service of <see cref="ServerSettings.Uri"/>.
+        /// </summary>
+        private static string Url => ServerSettings.Uri + "/";
 
-        private static string Url => $"http://{Server}:{Port}/";
-
-        public static async Task<Fallible<byte[]>> UpdateGetRoundtripAsync(this string url)
+        public static async Task<CancellableFallible<byte[]>> UpdateGetRoundtripAsync(this string url)
         {
             Logger.I(LogTag.Server, $"Getting {url}");
 
