@@ -1,9 +1,8 @@
 using VALLATIA.Portable.Model;
 using VALLATIA.Portable.View.Controls;
-using VALLATIA.Portable.View.Pages;
 using System.Threading.Tasks;
 
-namespace VALLATIA.Cloning.View.Pages
+namespace VALLATIA.Portable.View.Pages
 {
   /// <summary>
   /// The settings page, with the device list and firmware update controls.
@@ -17,13 +16,15 @@ namespace VALLATIA.Cloning.View.Pages
 
     IButton DeviceListButton { get; }
 
-    IControl InstallUpdatesButton { get; }
+    IControl InstallFirmwareUpdatesButton { get; }
+
+    IControl InstallSoftwareUpdatesButton { get; }
 
     /// <summary>
-    /// Installs updates for the given tools. An empty argument list is allowed by the params
+    /// Installs firmware updates for the given tools. An empty argument list is allowed by the params
     /// signature.
     /// </summary>
-    Task InstallUpdates(params ToolInfo[] tools);
+    Task InstallFirmwareUpdates(params ToolInfoWithConnection[] tools);
 
     IProgressBar UpdateProgress { get; }
 
