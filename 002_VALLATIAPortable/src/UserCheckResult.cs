@@ -1,4 +1,5 @@
 using VALLATIA.Portable.ADT.Fallible;
+using VALLATIA.Portable.Log;
 using VALLATIA.Portable.Model.Tool;
 using System.Collections.Generic;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using VALLATIA.Portable.Model.Tool;
 
 namespace VALLATIA.Portable.Model
 {

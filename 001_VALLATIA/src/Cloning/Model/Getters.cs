@@ -2,7 +2,7 @@
 // Assembly: VALLATIA.PC
 // Filename: Getters.cs
 
-namespace VALLATIA.Cloning.Model
+namespace VALLATIA.Portable.Model
 {
   /// <summary>
   /// Reads a value of type TP from an input of type T. The variance annotations let a getter for a

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALLATIA.Portable.Extensions;
+using VALLATIA.Portable.Model.Tool;
 
 namespace VALLATIA.Portable.Model {
     public sealed class User : IUser, IEquatable<IUser> {

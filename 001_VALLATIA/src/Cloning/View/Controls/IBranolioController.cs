@@ -1,6 +1,6 @@
-using VALLATIA.Portable.Model;
+using VALLATIA.Portable.Model.Tool;
 
-namespace VALLATIA.Cloning.View.Controls
+namespace VALLATIA.Portable.View.Controls
 {
   /// <summary>
   /// Controller for a BranolioTool that can mark its model and serial fields.
@@ -16,5 +16,12 @@ namespace VALLATIA.Cloning.View.Controls
     /// Marks the serial field.
     /// </summary>
     void RedSerial();
+  }
+
+  /// <summary>
+  /// The same controller bound to views of type TV.
+  /// </summary>
+  public interface IBranolioController<in TV> : IBranolioController, IEditableControllerForModel<BranolioTool, TV>
+  {
   }
 }

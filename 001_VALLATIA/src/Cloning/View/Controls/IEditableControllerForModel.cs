@@ -1,7 +1,7 @@
 using VALLATIA.Portable.View.Controls;
 using System;
 
-namespace VALLATIA.Cloning.View.Controls
+namespace VALLATIA.Portable.View.Controls
 {
   /// <summary>
   /// A model controller that can be edited and that reports deletion and changes.
@@ -17,5 +17,12 @@ namespace VALLATIA.Cloning.View.Controls
     /// Raised when the item's data changes.
     /// </summary>
     event EventHandler Updated;
+  }
+
+  /// <summary>
+  /// The same controller, bound to views of type TV.
+  /// </summary>
+  public interface IEditableControllerForModel<out TM, in TV> : IEditableControllerForModel<TM>, IControllerForModel<TM, TV>
+  {
   }
 }

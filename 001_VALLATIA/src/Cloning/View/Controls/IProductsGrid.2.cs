@@ -1,7 +1,7 @@
 using VALLATIA.Portable.View.Controls;
 using System.Collections.Generic;
 
-namespace VALLATIA.Cloning.View.Controls
+namespace VALLATIA.Portable.View.Controls
 {
   /// <summary>
   /// A products grid that enumerates its models of type TM and keeps one controller of type TC per

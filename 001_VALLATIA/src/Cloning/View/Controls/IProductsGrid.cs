@@ -1,6 +1,6 @@
 using VALLATIA.Portable.View.Controls;
 
-namespace VALLATIA.Cloning.View.Controls
+namespace VALLATIA.Portable.View.Controls
 {
   /// <summary>
   /// The non-generic part of a products grid: toggles for whether tools are owned, an add button

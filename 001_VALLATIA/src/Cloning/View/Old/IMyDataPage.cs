@@ -2,7 +2,7 @@ using VALLATIA.Portable.View.Controls;
 using VALLATIA.Portable.View.Pages;
 using System.Collections.Generic;
 
-namespace VALLATIA.Cloning.View.Old
+namespace VALLATIA.Portable.View.Old
 {
   /// <summary>
   /// The personal data page, exposing its controls individually and as lookups keyed by string.

@@ -1,8 +1,8 @@
-using VALLATIA.Cloning.View.Controls;
-using VALLATIA.Portable.Model;
+using VALLATIA.Portable.View.Controls;
+using VALLATIA.Portable.Model.Tool;
 using VALLATIA.Portable.View.Pages;
 
-namespace VALLATIA.Cloning.View.Old
+namespace VALLATIA.Portable.View.Old
 {
   /// <summary>
   /// The products page. TK is the controller type for Branolio tools and TNK for other

@@ -1,6 +1,6 @@
 using VALLATIA.Portable.View.Pages;
 
-namespace VALLATIA.Cloning.View.Pages
+namespace VALLATIA.Portable.View.Pages
 {
   /// <summary>
   /// A page that can hold unsaved changes.

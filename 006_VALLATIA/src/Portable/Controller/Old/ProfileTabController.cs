@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using VALLATIA.Portable.Application.Interfaces;
-using VALLATIA.Portable.Cache.Settings.PConfig;
+using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Model.UI.Profile;
 using VALLATIA.Portable.View.Pages;

@@ -3,28 +3,27 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using VALLATIA.Cloning.Controller.Pages.Profile.Events;
-using VALLATIA.Cloning.Controller.Pages.Profile.States;
-using VALLATIA.Cloning.Model.Profile;
-using VALLATIA.Cloning.Model.UI;
-using VALLATIA.Cloning.Shared.Application;
-using VALLATIA.Portable;
+using VALLATIA.Portable.Controller.Pages.Profile.Events;
+using VALLATIA.Portable.Controller.Pages.Profile.States;
+using VALLATIA.Portable.Model.Profile;
+using VALLATIA.Portable.Model.Tool;
+using VALLATIA.Portable.Model.UI;
+using VALLATIA.Portable.Model.UI.Profile;
 using VALLATIA.Portable.ADT.Fallible;
 using VALLATIA.Portable.Application;
-using VALLATIA.Portable.Extensions.Async;
+using VALLATIA.Portable.Application.ServerUtils;
 using VALLATIA.Portable.Log;
-using VALLATIA.Portable.Model;
 using VALLATIA.Portable.Server;
 using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Properties;
 using Newtonsoft.Json.Linq;
-using static VALLATIA.Portable.Application.Question;
+using static VALLATIA.Portable.Model.UI.Question;
 
-namespace VALLATIA.Cloning.Controller.Pages.Profile {
+namespace VALLATIA.Portable.Controller.Pages.Profile {
     /// <summary>
     /// Binds the <see cref="ProfilePage" /> to the logic code.
     /// </summary>
-    public sealed class ProfileViewModel {
+    public sealed class ProfileViewModel : IServerUtils {
         /// <summary>
         /// Passed to each new LoadingNormalState created by NormalAsync, so that tool is merged
         /// into the loaded user on every such load.
@@ -90,6 +89,8 @@ namespace VALLATIA.Cloning.Controller.Pages.Profile {
         /// </summary>
         public ICloningApplication Application { get; }
 
+        IServerUtilsApplication IServerUtils.Application => Application;
+
         /// <summary>
         /// Gets the current user.
         /// </summary>
@@ -99,7 +100,7 @@ namespace VALLATIA.Cloning.Controller.Pages.Profile {
         /// Normalizes the current user and checks if it it ok to proceed.
         /// </summary>
         /// <returns>Potentially the normalized user if the check succeeds.</returns>
-        public async Task<Fallible<User>> GetAndCheckCurrentUserAsync() {
+        public async Task<CancellableFallible<User>> GetAndCheckCurrentUserAsync() {
             Logger.G("Acquired lock");
 
             // GetUser works on a normalized copy and never writes CurrentUser, so the page keeps
@@ -118,26 +119,28 @@ namespace VALLATIA.Cloning.Controller.Pages.Profile {
 
             // Each failure case first moves the page to where it can be handled, such as the Data
             // or Products tab or the login page, and then returns the failure.
-            return await (await user.CheckUserAsync(Application)).Case(
-                onSuccess: () => Task.FromResult(FallibleExtensions.Success(user)),
+            switch (await user.CheckUserAsync(this)) {
+                case UserCheckResult.Ok _:
+                    return user;
 
-                onNotRegistered: async (error, code) => {
+                case UserCheckResult.DataError notRegistered:
                     await RequestSwitchAsync(ProfileTab.Data); // it is your fault
-                    return new Fallible<User>(error, code);
-                },
+                    return new Failed<User>(notRegistered.Error, notRegistered.Code);
 
-                onPartiallyRegisteredExc: async wrongBranolioTools => {
+                case UserCheckResult.ProductsError wrongBranolioTools:
                     await RequestSwitchAsync(ProfileTab.Products); // it is your fault
                     // The tab switch is awaited first, so the wrong tools are reported once the
                     // Products tab is active.
-                    OnWrongBranolioTools(wrongBranolioTools);
-                    return FallibleExtensions.Failure<User>("Wrong tools");
-                },
+                    OnWrongBranolioTools(wrongBranolioTools.WrongTools);
+                    return "Wrong tools";
 
-                onNotValidated: async (error, code) => {
-                    await Application.Navigation.NavigateToAsync(CloningPage.Login); // not your fault (hopefully)
-                    return new Fallible<User>(error, code);
-                });
+                case UserCheckResult.ModelListFetchError notValidated:
+                    await Application.Navigation.ModelListFetchErrorAsync(notValidated.Error, notValidated.Code); // not your fault (hopefully)
+                    return new Failed<User>(notValidated.Error, notValidated.Code);
+
+                default:
+                    throw new InvalidOperationException("Unexpected user check result");
+            }
         }
 
         /// <summary>
@@ -178,10 +181,7 @@ namespace VALLATIA.Cloning.Controller.Pages.Profile {
         /// <param name="log">Indicates if the serialized JSON should be logged.</param>
         /// <returns>The deserialized answer in an asynchronous chain.</returns>
         public AsyncFlow<JToken> PostJSONRoundtripAsync(string url, JObject value, bool log)
-            => Application.Persistence.RetrieveToken().LiftFlow()
-                .SelectMany(
-                    token => url.PostJSONRoundtripAsync(value, CancellationToken.None, token, log),
-                    (_, result) => result);
+            => ((IServerUtils)this).PostJSONRoundtripAsync(url, value, log);
 
         /// <summary>
         /// Asynchronously set this <see cref="ProfileViewModel" /> to the state meant to display the registration form.
@@ -319,7 +319,7 @@ namespace VALLATIA.Cloning.Controller.Pages.Profile {
             if (initialState is null) { throw new ArgumentNullException(nameof(initialState)); }
 
             // Models must be cached before the state's actions and LoadedAsync run.
-            await Application.GetModelsCachedFlow();
+            await this.GetModelsCachedFlow();
             await SetStateAsync(initialState);
         }
 
@@ -328,8 +328,8 @@ namespace VALLATIA.Cloning.Controller.Pages.Profile {
 
             List<UIAction> actions = nextActions.Select(StateActionToProfileAction).ToList();
 
-            IEnumerable<UIAction> pageLeftActions = actions.Where(a => a.Position == ActionPosition.Left);
-            IEnumerable<UIAction> pageRightActions = actions.Where(a => a.Position == ActionPosition.Right);
+            IEnumerable<UIAction> pageLeftActions = actions.Where(a => a.Position == ActionPosition.Top);
+            IEnumerable<UIAction> pageRightActions = actions.Where(a => a.Position == ActionPosition.Bottom);
 
             ActionsChanged?.Invoke(this, new ActionsChangedEventArgs(pageLeftActions, pageRightActions));
         }
@@ -370,14 +370,14 @@ namespace VALLATIA.Cloning.Controller.Pages.Profile {
 
             // A step returning a ProfileState goes back into SetStateAsync, so one load can chain
             // through several states.
-            await nextStep.Case(
-                onProfileState: SetStateAsync,
-                onCloningPage: page => Application.Navigation.NavigateToAsync(page),
-                onNothing: () => Task.FromResult(0),
-                onProfileProductsRequested: () => {
-                    SwitchRequested?.Invoke(this, new SwitchRequestedEventArgs(ProfileTab.Products));
-                    return Task.FromResult(0);
-                });
+            switch (nextStep) {
+                case ProfileStep.ProfileState state:
+                    await SetStateAsync(state.NextState);
+                    break;
+                case ProfileStep.CloningPage page:
+                    await Application.Navigation.NavigateToAsync(page.NextPage);
+                    break;
+            }
         }
     }
 }

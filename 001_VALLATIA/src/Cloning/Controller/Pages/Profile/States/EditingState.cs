@@ -1,12 +1,15 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using VALLATIA.Cloning.Model.Profile;
+using VALLATIA.Portable.Model.Profile;
+using VALLATIA.Portable.Model.Tool;
+using VALLATIA.Portable.Model.UI.Profile;
 using VALLATIA.Portable.ADT.Fallible;
+using VALLATIA.Portable.AsyncFlow;
 using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Extensions.Async;
 
-namespace VALLATIA.Cloning.Controller.Pages.Profile.States {
+namespace VALLATIA.Portable.Controller.Pages.Profile.States {
     /// <summary>
     /// <see cref="ProfileState" /> for future transition to editing account info.
     /// </summary>
@@ -34,7 +37,7 @@ namespace VALLATIA.Cloning.Controller.Pages.Profile.States {
         }
 
         /// <inheritdoc />
-        public override ProfileMode Mode => ProfileMode.Editing;
+        public override ProfileMode Mode => ProfileMode.Edit;
 
         /// <summary>
         /// Occurs when the state becomes the active state of <see cref="ProfileViewModel.LoadedAsync" />.
@@ -68,7 +71,7 @@ namespace VALLATIA.Cloning.Controller.Pages.Profile.States {
                     return u.Set(UserMetadata.ListOfBranolioToolField.BranolioTools, branolioTools);
                 }, true));
 
-            return ProfileStep.Nothing;
+            return ProfileStep.Nothing.Instance;
         }
 
         /// <inheritdoc />
@@ -81,7 +84,7 @@ namespace VALLATIA.Cloning.Controller.Pages.Profile.States {
         /// <returns>
         /// A <see cref="SavingState" /> for the checked user, or a failure if the check does not succeed.
         /// </returns>
-        private static Task<Portable.ADT.Fallible.Fallible<ProfileStep>> SaveAsync(ProfileViewModel viewModel)
-            => viewModel.GetAndCheckCurrentUserAsync().Select<User, ProfileStep>(checkedUser => new SavingState(checkedUser));
+        private static Task<CancellableFallible<ProfileStep>> SaveAsync(ProfileViewModel viewModel)
+            => viewModel.GetAndCheckCurrentUserAsync().LiftFlow().Select(checkedUser => (ProfileStep)new SavingState(checkedUser));
     }
 }

@@ -1,12 +1,12 @@
 using System;
 using System.Threading.Tasks;
-using VALLATIA.Cloning.Model.Profile;
-using VALLATIA.Cloning.Shared.Application;
+using VALLATIA.Portable.Model.Profile;
+using VALLATIA.Portable.Model.UI.Profile;
 using VALLATIA.Portable;
 using VALLATIA.Portable.ADT.Fallible;
 using VALLATIA.Portable.Application;
 
-namespace VALLATIA.Cloning.Controller.Pages.Profile.States {
+namespace VALLATIA.Portable.Controller.Pages.Profile.States {
     /// <summary>
     /// <see cref="ProfileState" /> for future transition to displaying the current product+user information, but with missing data.
     /// </summary>
@@ -34,11 +34,11 @@ namespace VALLATIA.Cloning.Controller.Pages.Profile.States {
         public override async Task<ProfileStep> LoadedAsync(ProfileViewModel viewModel) {
             if (viewModel is null) { throw new ArgumentNullException(nameof(viewModel)); }
 
-            AsyncFlow<User> userFlow = viewModel.Application.GetUserDataAsync();
+            AsyncFlow<User> userFlow = UserController.GetUserDataAsync(viewModel);
 
             // OnDataReceived runs only when the load succeeds. A failure goes to HandleErrorAsync
             // below.
-            Fallible<ProfileStep>? data = await userFlow.Select<ProfileStep>(
+            CancellableFallible<ProfileStep> data = await userFlow.Select<ProfileStep>(
                 user => {
                     viewModel.OnDataReceived(user);
 
@@ -47,7 +47,7 @@ namespace VALLATIA.Cloning.Controller.Pages.Profile.States {
 
             // On an unhandled error the fallback is the device choice page, with false as its
             // argument.
-            return await HandleErrorAsync(viewModel, data, () => CloningPage.DeviceChoice(false));
+            return await HandleErrorAsync(viewModel, data, () => new CloningPage.DeviceChoice(false));
         }
     }
 }

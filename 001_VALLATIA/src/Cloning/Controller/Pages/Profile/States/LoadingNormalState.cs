@@ -3,12 +3,12 @@ using System.Linq;
 using System.Threading.Tasks;
 using VALLATIA.Portable.ADT.Fallible;
 using VALLATIA.Portable.Application;
-using VALLATIA.Portable.Model;
+using VALLATIA.Portable.Model.Tool;
 using System.Collections.Generic;
-using VALLATIA.Cloning.Model.Profile;
-using VALLATIA.Cloning.Shared.Application;
+using VALLATIA.Portable.Model.Profile;
+using VALLATIA.Portable.Model.UI.Profile;
 
-namespace VALLATIA.Cloning.Controller.Pages.Profile.States {
+namespace VALLATIA.Portable.Controller.Pages.Profile.States {
     /// <summary>
     /// <see cref="ProfileState" /> for future transition to displaying the current product+user information.
     /// </summary>
@@ -35,7 +35,7 @@ namespace VALLATIA.Cloning.Controller.Pages.Profile.States {
         /// A task representing the eventual completion of the operations described in this method.
         /// </returns>
         public override async Task<ProfileStep> LoadedAsync(ProfileViewModel viewModel) {
-            CancellableFallible<User> processed = await viewModel.Application.GetUserDataAsync();
+            CancellableFallible<User> processed = await UserController.GetUserDataAsync(viewModel);
 
             if (!(tool is null)) {
                 processed = processed.Select(u => {
@@ -58,9 +58,9 @@ namespace VALLATIA.Cloning.Controller.Pages.Profile.States {
 
             // When a tool is supplied, loading leads straight to editing, so the merged tool can
             // be reviewed and saved.
-            CancellableFallible<ProfileStep> step = processed.Select<User, ProfileStep>(user => (tool is null ? (ProfileState)new NormalState(user) : new EditingState(user)));
+            CancellableFallible<ProfileStep> step = processed.Select<ProfileStep>(user => (tool is null ? (ProfileState)new NormalState(user) : new EditingState(user)));
 
-            return await HandleErrorAsync(viewModel, step, () => CloningPage.DeviceChoice(false));
+            return await HandleErrorAsync(viewModel, step, () => new CloningPage.DeviceChoice(false));
         }
     }
 }

@@ -1,7 +1,6 @@
 using VALLATIA.Portable.ADT.Fallible;
 using static VALLATIA.Portable.Application.CloningPage;
 using VALLATIA.Portable.AsyncFlow;
-using VALLATIA.Portable.Model;
 using VALLATIA.Portable.Model.Profile;
 using VALLATIA.Portable.Model.UI.Profile;
 using System.Collections.Generic;

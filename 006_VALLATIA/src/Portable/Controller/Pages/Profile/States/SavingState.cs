@@ -1,7 +1,6 @@
 using VALLATIA.Portable.ADT.Fallible;
 using VALLATIA.Portable.AsyncFlow;
 using VALLATIA.Portable.Extensions;
-using VALLATIA.Portable.Extensions.Monadic;
 using VALLATIA.Portable.Model.Profile;
 using Newtonsoft.Json.Linq;
 using System;

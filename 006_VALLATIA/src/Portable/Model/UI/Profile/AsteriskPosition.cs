@@ -1,0 +1,11 @@
+namespace VALLATIA.Portable.Model.UI.Profile
+{
+  /// <summary>
+  /// Side of a label on which the asterisk is drawn.
+  /// </summary>
+  public enum AsteriskPosition
+  {
+    Left,
+    Right
+  }
+}

@@ -1,0 +1,11 @@
+namespace VALLATIA.Portable.Model.UI.Profile
+{
+  /// <summary>
+  /// The tabs of the profile page.
+  /// </summary>
+  public enum ProfileTab
+  {
+    Data,
+    Products
+  }
+}
