@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALLATIA.Portable.Application;
+using VALLATIA.Portable.Application.ServerUtils;
 using VALLATIA.Portable.Extensions;
 
 namespace VALLATIA.Portable.Model.Tool
@@ -77,7 +78,7 @@ namespace VALLATIA.Portable.Model.Tool
         /// it is ok unless the model type is Strict. With a model and a serial, the serial must be
         /// exactly 11 characters.
         /// </summary>
-        public AsyncFlow<Boolean> IsOkAsync(IApplication application) =>
+        public AsyncFlow<Boolean> IsOkAsync(IServerUtils application) =>
             String.IsNullOrWhiteSpace(Model)
                 ? String.IsNullOrWhiteSpace(Serial)
                 : application.GetModelTypeAsync(Model).Select(type => String.IsNullOrWhiteSpace(Serial) ? type != ApplicationModelsExtensions.ModelType.Strict : Serial.Length == 11);

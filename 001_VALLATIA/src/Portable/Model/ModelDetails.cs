@@ -28,11 +28,11 @@ namespace VALLATIA.Portable.Model.Tool
     }
 
     /// <summary>
-    /// The kind of a tool model; an electronic one is fixed once entered.
+    /// The kind of a tool model: a passive kit or an electronic tool, which is fixed once entered.
     /// </summary>
     public enum ModelType
     {
-        MECHANICAL,
+        PASSIVE,
         ELECTRONIC
     }
 }

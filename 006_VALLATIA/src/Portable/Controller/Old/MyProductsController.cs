@@ -47,6 +47,20 @@ namespace VALLATIA.Portable.Controller.Old
             LoadGridFromUserObject(Page.NonBranolioGrid, user);
         }
 
+        /// <summary>
+        /// Marks the rows of the given tools: the model when it is missing, else the serial.
+        /// </summary>
+        public void RedBranolioTools(IReadOnlyCollection<BranolioTool> wrongTools)
+        {
+            foreach (var controller in Page.BranolioGrid.Children.Where(c => wrongTools.Contains(c.Model)))
+            {
+                if (string.IsNullOrWhiteSpace(controller.Model.Model))
+                    controller.RedModel();
+                else
+                    controller.RedSerial();
+            }
+        }
+
         public void NotifyDataSetChanged()
         {
             Page.BranolioGrid.NotifyDataSetChanged();

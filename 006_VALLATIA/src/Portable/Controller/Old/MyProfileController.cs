@@ -19,7 +19,7 @@ namespace VALLATIA.Portable.Controller.Old
         /// <summary>
         /// The tool may be null; it only decides whether the page opens in edit mode.
         /// </summary>
-        public MyProfileController(ICloningApplication application, IProfilePage<TK, TNK> page, BranolioTool tool) : base(application, page)
+        public MyProfileController(ICloningApplication application, IProfilePage<TK, TNK> page, BranolioTool tool) : base(application, page, ProfilePageKind.Basic)
         {
             if (page == null)
                 throw new ArgumentNullException(nameof(page));

@@ -22,7 +22,7 @@ using Newtonsoft.Json.Linq;
 
 namespace VALLATIA.Portable.Controller.Old
 {
-	public abstract class ProfileController<TP, TK, TNK> : AbstractController<TP, CloningPage>, IProfileController
+	public abstract class ProfileController<TP, TK, TNK> : AbstractController<TP, CloningPage>, IProfileController, IServerUtils
 		where TP : class, IProfilePage<TK, TNK>
 		where TK : IBranolioController, IEditable, IEditableControllerForModel<BranolioTool>
 		where TNK : IEditableControllerForModel<NonBranolioTool>, IEditable
@@ -52,6 +52,8 @@ namespace VALLATIA.Portable.Controller.Old
 		}
 
 		public abstract bool HasPendingChanges { get; }
+
+		IServerUtilsApplication IServerUtils.Application => this.Application;
 
 		protected User User => this.DataController.User.Merge(this.ProductsController.User);
 

@@ -54,43 +54,43 @@ namespace VALLATIA.Portable.Model.Profile
 		/// Pairs a yes/no answer with the list of tools it controls; the same user record field
 		/// feeds both getter and setter of the list.
 		/// </summary>
-		public static MyProfileField AddTool(string name, ProfileSection section, UserMetadata.NullableBooleanField hasField, UserMetadata.ListOfNonBranolioToolField field, ProfileMode visibility = ProfileMode.All, ProfileMode? mandatory = default)
-			=> new AddNonBranolioToolField(name ?? throw new ArgumentNullException(nameof(name)), section, UserMetadata.Getter(hasField), UserMetadata.Getter(field), UserMetadata.Setter(field), visibility, mandatory);
-		public static MyProfileField AddTool(string name, ProfileSection section, UserMetadata.NullableBooleanField hasField, UserMetadata.ListOfBranolioToolField field, ProfileMode visibility = ProfileMode.All, ProfileMode? mandatory = default)
-			=> new AddBranolioToolField(name ?? throw new ArgumentNullException(nameof(name)), section, UserMetadata.Getter(hasField), UserMetadata.Getter(field), UserMetadata.Setter(field), visibility, mandatory);
-		public static MyProfileField Boolean(string name, ProfileSection section, UserMetadata.NullableBooleanField field, ProfileMode visibility = ProfileMode.All, ProfileMode? mandatory = default, AsteriskPosition asteriskPosition = AsteriskPosition.Left, bool colon = true, bool small = false)
-			=> new BooleanField(name ?? throw new ArgumentNullException(nameof(name)), section, field, visibility, mandatory, asteriskPosition, colon, small);
+		public static MyProfileField AddTool(string name, ProfileSection section, UserMetadata.NullableBooleanField hasField, UserMetadata.ListOfNonBranolioToolField field, ProfileMode mode = ProfileMode.All, ProfileMode? profileMode = default)
+			=> new AddNonBranolioToolField(name ?? throw new ArgumentNullException(nameof(name)), section, UserMetadata.Getter(hasField), UserMetadata.Getter(field), UserMetadata.Setter(field), mode, profileMode);
+		public static MyProfileField AddTool(string name, ProfileSection section, UserMetadata.NullableBooleanField hasField, UserMetadata.ListOfBranolioToolField field, ProfileMode mode = ProfileMode.All, ProfileMode? profileMode = default)
+			=> new AddBranolioToolField(name ?? throw new ArgumentNullException(nameof(name)), section, UserMetadata.Getter(hasField), UserMetadata.Getter(field), UserMetadata.Setter(field), mode, profileMode);
+		public static MyProfileField Boolean(string name, ProfileSection section, UserMetadata.NullableBooleanField field, ProfileMode mode = ProfileMode.All, ProfileMode? profileMode = default, AsteriskPosition asteriskPosition = AsteriskPosition.Left, bool colon = true, bool small = false, bool kindFilterable = true)
+			=> new BooleanField(name ?? throw new ArgumentNullException(nameof(name)), section, field, mode, profileMode, asteriskPosition, colon, small, kindFilterable);
 		/// <summary>
 		/// Unlike Combo, a null item list is not rejected here or in CheckboxesField.
 		/// </summary>
-		public static MyProfileField Checkboxes(string name, ProfileSection section, UserMetadata.HashSetOfStringField field, IReadOnlyList<(string Value, string Description)> items, ProfileMode visibility = ProfileMode.All, ProfileMode? mandatory = default)
-			=> new CheckboxesField(name ?? throw new ArgumentNullException(nameof(name)), section, field, items, visibility, mandatory);
+		public static MyProfileField Checkboxes(string name, ProfileSection section, UserMetadata.HashSetOfStringField field, IReadOnlyList<(string Value, string Description)> items, ProfileMode mode = ProfileMode.All, ProfileMode? profileMode = default)
+			=> new CheckboxesField(name ?? throw new ArgumentNullException(nameof(name)), section, field, items, mode, profileMode);
 		/// <summary>
 		/// Items is checked for null here and again in the ComboField constructor, so a direct
 		/// construction also fails early.
 		/// </summary>
-		public static MyProfileField Combo(string name, ProfileSection section, UserMetadata.StringField field, IReadOnlyList<(string Value, string Description)> items, ProfileMode visibility = ProfileMode.All, ProfileMode? mandatory = default)
-			=> new ComboField(name ?? throw new ArgumentNullException(nameof(name)), section, field, items ?? throw new ArgumentNullException(nameof(items)), visibility, mandatory);
+		public static MyProfileField Combo(string name, ProfileSection section, UserMetadata.StringField field, IReadOnlyList<(string Value, string Description)> items, ProfileMode mode = ProfileMode.All, ProfileMode? profileMode = default)
+			=> new ComboField(name ?? throw new ArgumentNullException(nameof(name)), section, field, items ?? throw new ArgumentNullException(nameof(items)), mode, profileMode);
 		/// <summary>
 		/// The left text serves as the field name; both sides are required.
 		/// </summary>
-		public static MyProfileField Header(string left, ProfileSection section, string right, ProfileMode visibility = ProfileMode.All, ProfileMode? mandatory = default)
-			=> new HeaderField(left ?? throw new ArgumentNullException(nameof(left)), section, right ?? throw new ArgumentNullException(nameof(right)), visibility, mandatory);
-		public static MyProfileField BranolioDuplicators(string name, ProfileSection section, UserMetadata.ListOfBranolioToolField field, ProfileMode visibility = ProfileMode.All, ProfileMode? mandatory = default)
-			=> new ListOfBranolioToolMyProfileField(name ?? throw new ArgumentNullException(nameof(name)), section, field, visibility, mandatory);
-		public static MyProfileField Label(string name, ProfileSection section, UserMetadata.StringField field, ProfileMode visibility = ProfileMode.All, ProfileMode? mandatory = default)
-			=> new LabelField(name ?? throw new ArgumentNullException(nameof(name)), section, field, visibility, mandatory);
+		public static MyProfileField Header(string left, ProfileSection section, string right, ProfileMode mode = ProfileMode.All, ProfileMode? profileMode = default)
+			=> new HeaderField(left ?? throw new ArgumentNullException(nameof(left)), section, right ?? throw new ArgumentNullException(nameof(right)), mode, profileMode);
+		public static MyProfileField BranolioDuplicators(string name, ProfileSection section, UserMetadata.ListOfBranolioToolField field, ProfileMode mode = ProfileMode.All, ProfileMode? profileMode = default)
+			=> new ListOfBranolioToolMyProfileField(name ?? throw new ArgumentNullException(nameof(name)), section, field, mode, profileMode);
+		public static MyProfileField Label(string name, ProfileSection section, UserMetadata.StringField field, ProfileMode mode = ProfileMode.All, ProfileMode? profileMode = default)
+			=> new LabelField(name ?? throw new ArgumentNullException(nameof(name)), section, field, mode, profileMode);
 		/// <summary>
 		/// The markdown text is fixed at construction and is not read from the user record.
 		/// </summary>
-		public static MyProfileField Markdown(string name, ProfileSection section, string value, ProfileMode visibility = ProfileMode.All, ProfileMode? mandatory = default)
-			=> new MarkdownField(name ?? throw new ArgumentNullException(nameof(name)), section, value ?? throw new ArgumentNullException(nameof(value)), visibility, mandatory);
-		public static MyProfileField NonBranolioDuplicators(string name, ProfileSection section, UserMetadata.ListOfNonBranolioToolField field, ProfileMode visibility = ProfileMode.All, ProfileMode? mandatory = default)
-			=> new ListOfNonBranolioToolMyProfileField(name ?? throw new ArgumentNullException(nameof(name)), section, field, visibility, mandatory);
-		public static MyProfileField Password(string name, ProfileSection section, UserMetadata.StringField field, ProfileMode visibility = ProfileMode.All, ProfileMode? mandatory = default)
-			=> new PasswordField(name ?? throw new ArgumentNullException(nameof(name)), section, field, visibility, mandatory);
-		public static MyProfileField Text(string name, ProfileSection section, UserMetadata.StringField field, ProfileMode visibility = ProfileMode.All, ProfileMode? mandatory = default)
-			=> new TextField(name ?? throw new ArgumentNullException(nameof(name)), section, field, visibility, mandatory);
+		public static MyProfileField Markdown(string name, ProfileSection section, string value, ProfileMode mode = ProfileMode.All, ProfileMode? profileMode = default)
+			=> new MarkdownField(name ?? throw new ArgumentNullException(nameof(name)), section, value ?? throw new ArgumentNullException(nameof(value)), mode, profileMode);
+		public static MyProfileField NonBranolioDuplicators(string name, ProfileSection section, UserMetadata.ListOfNonBranolioToolField field, ProfileMode mode = ProfileMode.All, ProfileMode? profileMode = default)
+			=> new ListOfNonBranolioToolMyProfileField(name ?? throw new ArgumentNullException(nameof(name)), section, field, mode, profileMode);
+		public static MyProfileField Password(string name, ProfileSection section, UserMetadata.StringField field, ProfileMode mode = ProfileMode.All, ProfileMode? profileMode = default)
+			=> new PasswordField(name ?? throw new ArgumentNullException(nameof(name)), section, field, mode, profileMode);
+		public static MyProfileField Text(string name, ProfileSection section, UserMetadata.StringField field, ProfileMode mode = ProfileMode.All, ProfileMode? profileMode = default)
+			=> new TextField(name ?? throw new ArgumentNullException(nameof(name)), section, field, mode, profileMode);
 
 		/// <summary>
 		/// Private, so only the nested types can derive from this class and the set of field kinds
@@ -128,8 +128,16 @@ namespace VALLATIA.Portable.Model.Profile
 			/// through to the base, while every other field kind uses the defaults (asterisk on the
 			/// left, colon shown).
 			/// </summary>
-			public BooleanField(string name, ProfileSection section, UserMetadata.NullableBooleanField field, ProfileMode visibility, ProfileMode? mandatory, AsteriskPosition asteriskPosition, bool colon, bool small)
-				: base(name, section, visibility, mandatory, UserMetadata.Getter(field), UserMetadata.Setter(field), asteriskPosition, colon) => Small = small;
+			public BooleanField(string name, ProfileSection section, UserMetadata.NullableBooleanField field, ProfileMode visibility, ProfileMode? mandatory, AsteriskPosition asteriskPosition, bool colon, bool small, bool kindFilterable = true)
+				: base(name, section, visibility, mandatory, UserMetadata.Getter(field), UserMetadata.Setter(field), asteriskPosition, colon)
+			{
+				Small = small;
+				KindFilterable = kindFilterable;
+			}
+			/// <summary>
+			/// False for the answers that switch a whole tool list on or off.
+			/// </summary>
+			public bool KindFilterable { get; }
 		}
 		public sealed class CheckboxesField : TypedMyProfileField<HashSet<string>>
 		{
