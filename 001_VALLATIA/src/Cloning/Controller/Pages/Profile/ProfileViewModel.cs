@@ -33,6 +33,11 @@ namespace VALLATIA.Portable.Controller.Pages.Profile {
         private ProfileMode mode;
 
         /// <summary>
+        /// The active state, so that a step back to it keeps it as it is.
+        /// </summary>
+        private ProfileState state;
+
+        /// <summary>
         /// Set by SetStateAsync from the active state, and run by RequestSwitchAsync after
         /// SwitchRequested is raised.
         /// </summary>
@@ -352,6 +357,7 @@ namespace VALLATIA.Portable.Controller.Pages.Profile {
 
             // Actions, mode and loading are published before LoadedAsync runs. LoadedAsync may
             // then move on to a further state.
+            state = nextState;
             OnActionsChanged(nextState.Actions);
             OnModeChanged(nextState.Mode);
             OnLoadingChanged(nextState.Loading);
@@ -371,8 +377,10 @@ namespace VALLATIA.Portable.Controller.Pages.Profile {
             // A step returning a ProfileState goes back into SetStateAsync, so one load can chain
             // through several states.
             switch (nextStep) {
-                case ProfileStep.ProfileState state:
-                    await SetStateAsync(state.NextState);
+                // A state returning itself (after a failed check or save) stays, keeping what was
+                // typed.
+                case ProfileStep.ProfileState next when next.NextState != state:
+                    await SetStateAsync(next.NextState);
                     break;
                 case ProfileStep.CloningPage page:
                     await Application.Navigation.NavigateToAsync(page.NextPage);
