@@ -1,11 +1,402 @@
 #pragma warning disable 1591
 
+[assembly: global::Android.Runtime.ResourceDesignerAttribute("VALLATIA.Droid.Resource", IsApplication=true)]
+
 namespace VALLATIA.Droid
 {
 	public partial class Resource
 	{
+		public partial class Color
+		{
+			// aapt resource values: 0x7f050000 upward
+			public const int MenuActiveBackground = 2131034112;
+			public const int MenuActiveText = 2131034113;
+			public const int MenuBackground = 2131034114;
+			public const int MenuSelectedBackground = 2131034115;
+			public const int MenuSelectedText = 2131034116;
+			public const int MenuText = 2131034117;
+			public const int WebViewBackgroundColor = 2131034118;
+			
+			static Color()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Color()
+			{
+			}
+		}
+		
+		public partial class Dimension
+		{
+			// aapt resource values: 0x7f060000 upward
+			public const int LogoCompanyDimens = 2131099648;
+			
+			static Dimension()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Dimension()
+			{
+			}
+		}
+		
+		public partial class Drawable
+		{
+			// aapt resource values: 0x7f070000 upward
+			public const int BackgroundRed = 2131165184;
+			public const int btn_check_leftpad = 2131165185;
+			public const int diagnosys_normal = 2131165186;
+			public const int Logo_JF = 2131165187;
+			public const int spinner_red = 2131165188;
+			
+			static Drawable()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Drawable()
+			{
+			}
+		}
+		
+		public partial class Id
+		{
+			// aapt resource values: 0x7f080000 upward
+			public const int action_search = 2131230720;
+			public const int ActionChoice_button_backup = 2131230721;
+			public const int ActionChoice_button_diagnostic_device = 2131230722;
+			public const int ActionChoice_button_precoding = 2131230723;
+			public const int addBranolioButton = 2131230724;
+			public const int addBranolioLabel = 2131230725;
+			public const int addNonBranolioButton = 2131230726;
+			public const int addNonBranolioLabel = 2131230727;
+			public const int AltEditText = 2131230728;
+			public const int AltTextView = 2131230729;
+			public const int BlankPrecoding = 2131230730;
+			public const int BlankPrecodingMavik = 2131230731;
+			public const int BlankPrecodingTree = 2131230732;
+			public const int branolioLabel1 = 2131230733;
+			public const int branolioLabel2 = 2131230734;
+			public const int branolioTable = 2131230735;
+			public const int branolioview_AccesList = 2131230736;
+			public const int branolioview_AccesSerial = 2131230737;
+			public const int branolioview_cloning = 2131230738;
+			public const int branolioview_hasAccessories_creation_row = 2131230739;
+			public const int branolioview_hasAccessories_row = 2131230740;
+			public const int branolioview_modelList = 2131230741;
+			public const int branolioview_NoAccessories = 2131230742;
+			public const int branolioview_PresenceButton = 2131230743;
+			public const int branolioview_serialNumber = 2131230744;
+			public const int branolioview_YesAccessories = 2131230745;
+			public const int btnSignIn = 2131230746;
+			public const int buy_license = 2131230747;
+			public const int cancel = 2131230748;
+			public const int cancel_changes = 2131230749;
+			public const int cart = 2131230750;
+			public const int cart_badge = 2131230751;
+			public const int chkRememberMe = 2131230752;
+			public const int cloningView_PresenceButton = 2131230753;
+			public const int company = 2131230754;
+			public const int companyLabel = 2131230755;
+			public const int confirmPassword = 2131230756;
+			public const int confirmPasswordLabel = 2131230757;
+			public const int confirmRow = 2131230758;
+			public const int describe_balance = 2131230759;
+			public const int describe_selection = 2131230760;
+			public const int device_background = 2131230761;
+			public const int DeviceChoiceLabel = 2131230762;
+			public const int deviceListButton = 2131230763;
+			public const int DiagnosticsLabel = 2131230764;
+			public const int edit = 2131230765;
+			public const int email = 2131230766;
+			public const int emailEditableLabel = 2131230767;
+			public const int emailLabel = 2131230768;
+			public const int fax = 2131230769;
+			public const int faxLabel = 2131230770;
+			public const int firstName = 2131230771;
+			public const int firstNameLabel = 2131230772;
+			public const int goto_wallet_image_my_data = 2131230773;
+			public const int goto_wallet_image_my_products = 2131230774;
+			public const int goto_wallet_layout_my_products = 2131230775;
+			public const int goto_wallet_my_data = 2131230776;
+			public const int Group9 = 2131230777;
+			public const int hasBranolioTools = 2131230778;
+			public const int hasNonBranolioTools = 2131230779;
+			public const int hasntBranolioTools = 2131230780;
+			public const int hasntNonBranolioTools = 2131230781;
+			public const int help = 2131230782;
+			public const int interest_Cloning_devices = 2131230783;
+			public const int interest_Electronic_key_cutter = 2131230784;
+			public const int interest_Expos_events = 2131230785;
+			public const int interest_Keys = 2131230786;
+			public const int interest_Mechanical_key_cutter = 2131230787;
+			public const int interest_Other = 2131230788;
+			public const int interest_Transponder = 2131230789;
+			public const int interestedInLabel = 2131230790;
+			public const int invite = 2131230791;
+			public const int KeyNumberPicker1 = 2131230792;
+			public const int KeyNumberPicker2 = 2131230793;
+			public const int KeyNumberPicker3 = 2131230794;
+			public const int KeyNumberPicker4 = 2131230795;
+			public const int KeyNumberPicker5 = 2131230796;
+			public const int KeyNumberPicker6 = 2131230797;
+			public const int KeyPositionNumberPicker = 2131230798;
+			public const int label1 = 2131230799;
+			public const int lastName = 2131230800;
+			public const int lastNameLabel = 2131230801;
+			public const int layoutProgressIndicator = 2131230802;
+			public const int lblAttuneWarn = 2131230803;
+			public const int linear_label_layout_wallet = 2131230804;
+			public const int logo = 2131230805;
+			public const int LogoutLabel = 2131230806;
+			public const int MainLabel = 2131230807;
+			public const int menu_edit = 2131230808;
+			public const int menumapcancel_item = 2131230809;
+			public const int menumore_item = 2131230810;
+			public const int menuproducts_item = 2131230811;
+			public const int menurefresh_item = 2131230812;
+			public const int menureset_item = 2131230813;
+			public const int menusearch_item = 2131230814;
+			public const int menuView_item = 2131230815;
+			public const int MyMarketLabel = 2131230816;
+			public const int MyProfileLabel = 2131230817;
+			public const int MyWalletWebViewFragment_myWalletWebView = 2131230818;
+			public const int nationsComboBox = 2131230819;
+			public const int nationsLabel = 2131230820;
+			public const int NewRadioButton = 2131230821;
+			public const int newsletterCheckBox = 2131230822;
+			public const int next = 2131230823;
+			public const int nonBranolioLabel1 = 2131230824;
+			public const int nonBranolioLabel2 = 2131230825;
+			public const int nonBranolioTable = 2131230826;
+			public const int nonbranolioview_typeList = 2131230827;
+			public const int ObdLabel = 2131230828;
+			public const int OkButton = 2131230829;
+			public const int oldPassword = 2131230830;
+			public const int oldPasswordLabel = 2131230831;
+			public const int OldRadioButton = 2131230832;
+			public const int oldRow = 2131230833;
+			public const int pager = 2131230834;
+			public const int password = 2131230835;
+			public const int passwordLabel = 2131230836;
+			public const int passwordRow = 2131230837;
+			public const int phone = 2131230838;
+			public const int phoneLabel = 2131230839;
+			public const int precoding_manager = 2131230840;
+			public const int precoding_mavicmini = 2131230841;
+			public const int print = 2131230842;
+			public const int privacy = 2131230843;
+			public const int privacyCheckBox = 2131230844;
+			public const int privacyLabel = 2131230845;
+			public const int refresh = 2131230846;
+			public const int registerUser = 2131230847;
+			public const int save = 2131230848;
+			public const int save_changes = 2131230849;
+			public const int skip = 2131230850;
+			public const int spinner = 2131230851;
+			public const int submit = 2131230852;
+			public const int submitRight = 2131230853;
+			public const int tabs = 2131230854;
+			public const int text = 2131230855;
+			public const int transaction_amount = 2131230856;
+			public const int transaction_date = 2131230857;
+			public const int transaction_description = 2131230858;
+			public const int transaction_list = 2131230859;
+			public const int transaction_state = 2131230860;
+			public const int txtEmail = 2131230861;
+			public const int txtPassword = 2131230862;
+			public const int updateProgress = 2131230863;
+			public const int updateStatus = 2131230864;
+			public const int vin_listView = 2131230865;
+			public const int vin_txtBox = 2131230866;
+			public const int vin_writeButton = 2131230867;
+			public const int WebView = 2131230868;
+			public const int whoamiComboBox = 2131230869;
+			public const int whoamiLabel = 2131230870;
+			public const int WriteLabel = 2131230871;
+			
+			static Id()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Id()
+			{
+			}
+		}
+		
+		public partial class Layout
+		{
+			// aapt resource values: 0x7f0b0000 upward
+			public const int ActionChoice = 2131427328;
+			public const int branolio_row = 2131427329;
+			public const int cart_action = 2131427330;
+			public const int editable_label = 2131427331;
+			public const int EditProfileWithWallet = 2131427332;
+			public const int fragment_user = 2131427333;
+			public const int FragmentCrossWebView = 2131427334;
+			public const int FragmentMyWallet = 2131427335;
+			public const int FragmentPreCodingChoice = 2131427336;
+			public const int FragmentPreCodingVin = 2131427337;
+			public const int holden_commodore_data = 2131427338;
+			public const int menu = 2131427339;
+			public const int MultiLineTextView = 2131427340;
+			public const int my_data_fragment = 2131427341;
+			public const int my_products = 2131427342;
+			public const int MyWalletTransactionCell = 2131427343;
+			public const int MyWalletWebViewFragment = 2131427344;
+			public const int non_branolio_row = 2131427345;
+			public const int pre_registration = 2131427346;
+			public const int profile_dropdown = 2131427347;
+			public const int settings = 2131427348;
+			public const int spinnerlayout = 2131427349;
+			
+			static Layout()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Layout()
+			{
+			}
+		}
+		
+		public partial class Menu
+		{
+			// aapt resource values: 0x7f0c0000 upward
+			public const int my_web_app = 2131492864;
+			public const int profile = 2131492865;
+			
+			static Menu()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Menu()
+			{
+			}
+		}
+		
+		public partial class Raw
+		{
+			// aapt resource values: 0x7f0e0000 upward
+			public const int apn = 2131623936;
+			
+			static Raw()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Raw()
+			{
+			}
+		}
+		
+		public partial class String
+		{
+			// aapt resource values: 0x7f0f0000 upward
+			public const int attune_connection = 2131689472;
+			public const int contact_us = 2131689473;
+			public const int not_a_MyTORLAVAN_member_yet_please_register_here = 2131689474;
+			public const int not_a_MyTORLAVAN_member_yet_please_register_here_HINT = 2131689475;
+			public const int register_here = 2131689476;
+			
+			static String()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private String()
+			{
+			}
+		}
+		
 		public partial class Styleable
 		{
+			public static int[] ActionBar;
+			public static int[] ActionBarLayout;
+			public static int[] ActionMenuItemView;
+			public static int[] ActionMenuView;
+			public static int[] ActionMode;
+			public static int[] ActivityChooserView;
+			public static int[] AlertDialog;
+			public static int[] AltTextView;
+			public static int[] AnimatedStateListDrawableCompat;
+			public static int[] AnimatedStateListDrawableItem;
+			public static int[] AnimatedStateListDrawableTransition;
+			public static int[] AppBarLayout;
+			public static int[] AppBarLayoutStates;
+			public static int[] AppBarLayout_Layout;
+			public static int[] AppCompatImageView;
+			public static int[] AppCompatSeekBar;
+			public static int[] AppCompatTextHelper;
+			public static int[] AppCompatTextView;
+			public static int[] AppCompatTheme;
+			public static int[] BottomAppBar;
+			public static int[] BottomNavigationView;
+			public static int[] BottomSheetBehavior_Layout;
+			public static int[] ButtonBarLayout;
+			public static int[] CardView;
+			public static int[] Chip;
+			public static int[] ChipGroup;
+			public static int[] CollapsingToolbarLayout;
+			public static int[] CollapsingToolbarLayout_Layout;
+			public static int[] ColorStateListItem;
+			public static int[] CompoundButton;
+			public static int[] CoordinatorLayout;
+			public static int[] CoordinatorLayout_Layout;
+			public static int[] DesignTheme;
+			public static int[] DrawerArrowToggle;
+			public static int[] EditableLabel;
+			public static int[] FloatingActionButton;
+			public static int[] FloatingActionButton_Behavior_Layout;
+			public static int[] FlowLayout;
+			public static int[] FontFamily;
+			public static int[] FontFamilyFont;
+			public static int[] ForegroundLinearLayout;
+			public static int[] Fragment;
+			public static int[] FragmentContainerView;
+			public static int[] GradientColor;
+			public static int[] GradientColorItem;
+			public static int[] LinearLayoutCompat;
+			public static int[] LinearLayoutCompat_Layout;
+			public static int[] ListPopupWindow;
+			public static int[] MaterialButton;
+			public static int[] MaterialCardView;
+			public static int[] MaterialComponentsTheme;
+			public static int[] MenuGroup;
+			public static int[] MenuItem;
+			public static int[] MenuView;
+			public static int[] NavigationView;
+			public static int[] PopupWindow;
+			public static int[] PopupWindowBackgroundState;
+			public static int[] RecycleListView;
+			public static int[] RecyclerView;
+			public static int[] ScrimInsetsFrameLayout;
+			public static int[] ScrollingViewBehavior_Layout;
+			public static int[] SearchView;
+			public static int[] Snackbar;
+			public static int[] SnackbarLayout;
+			public static int[] Spinner;
+			public static int[] StateListDrawable;
+			public static int[] StateListDrawableItem;
+			public static int[] SwitchCompat;
+			public static int[] TabItem;
+			public static int[] TabLayout;
+			public static int[] TextAppearance;
+			public static int[] TextInputLayout;
+			public static int[] ThemeEnforcement;
+			public static int[] Toolbar;
+			public static int[] View;
+			public static int[] ViewBackgroundHelper;
+			public static int[] ViewStubCompat;
+			
+			// Indexes into Styleable.EditableLabel (its attrs sorted by id: text, type)
+			public const int EditableLabel_text = 0;
+			public const int EditableLabel_type = 1;
+			
 			static Styleable()
 			{
 				ActionBar = new int[] { 2130903090, 2130903091, 2130903092, 2130903187, 2130903188, 2130903189, 2130903190, 2130903191, 2130903192, 2130903206, 2130903211, 2130903212, 2130903231, 2130903273, 2130903278, 2130903283, 2130903284, 2130903286, 2130903296, 2130903306, 2130903345, 2130903357, 2130903374, 2130903378, 2130903379, 2130903426, 2130903429, 2130903500, 2130903510 };
