@@ -68,7 +68,7 @@ namespace VALLATIA.Tests.Profile
             await viewModel.Setter(u => u.Set(UserMetadata.StringField.Company, "New Keys"));
             await Act(ActionType.Save);
 
-            Assert.Equal(new[] { ProfileMode.Normal, ProfileMode.Edit, ProfileMode.Saving, ProfileMode.Normal }, modes);
+            Assert.Equal(new List<ProfileMode> { ProfileMode.Normal, ProfileMode.Edit, ProfileMode.Saving, ProfileMode.Normal }, modes);
             Assert.Equal("New Keys", (string)server.Profile(token)["company"]);
             Assert.Equal("New Keys", shown.Company);
         }
@@ -181,6 +181,7 @@ namespace VALLATIA.Tests.Profile
             Assert.Equal(ProfileMode.Edit, modes.Last());
             Assert.Equal(ProfileTab.Products, tabs.Last());
             Assert.Equal(new[] { wrong }, wrongTools);
+            Assert.Contains(wrong, viewModel.CurrentUser.BranolioTools);
             Assert.Equal(2, server.Profile(token)["branolioTools"].Count());
         }
 

@@ -31,7 +31,7 @@ namespace VALLATIA.Tests
 
         public ServerStandIn()
         {
-            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(ServerStandIn).Assembly.Location));
             while (!File.Exists(Path.Combine(dir.FullName, "stubs", "Server", "seed.json")))
                 dir = dir.Parent ?? throw new InvalidOperationException("stubs/Server not found");
             var stub = Path.Combine(dir.FullName, "stubs", "Server");
