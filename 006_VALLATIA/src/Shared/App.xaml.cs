@@ -1,11 +1,12 @@
-using VALLATIA.Cloning.Shared.Application;
+using VALLATIA.Portable.Application.Interfaces;
 using VALLATIA.PC;
 using VALLATIA.PC.Application;
-using VALLATIA.PC.NetworkInformation;
+using VALLATIA.PC.Log;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Log;
 using VALLATIA.Portable.Server;
-using VALLATIA.Portable.Types;
+using VALLATIA.Portable.Application.ServerUtils;
+using VALLATIA.Portable.Extensions;
 using VALLATIA.Windows.Application;
 using System;
 using System.Collections.Generic;
@@ -22,6 +23,7 @@ namespace VALLATIA.Shared
     {
         public App()
         {
+            VALLATIA.Portable.App.Current = this;
             // Construction order matters: each service takes the one built before it, so Http
             // needs Persistence, Navigation needs UI, and Serial needs both Navigation and UI.
             Persistence = new WindowsApplicationPersistence();
@@ -50,6 +52,14 @@ namespace VALLATIA.Shared
 
         IApplicationUI IApplication.UI => UI;
 
+        IServerUtilsApplicationHttp IServerUtilsApplication.Http => Http;
+
+        IServerUtilsApplicationPersistence IServerUtilsApplication.Persistence => Persistence;
+
+        IServerUtilsApplicationSerial IServerUtilsApplication.Serial => Serial;
+
+        IServerUtilsApplicationUI IServerUtilsApplication.UI => UI;
+
         #endregion IApplication
 
         #region ICloningApplication
@@ -66,6 +76,15 @@ namespace VALLATIA.Shared
 
         public WindowsApplicationUI UI { get; }
 
+        /// <summary>
+        /// The desktop app is not started by another app, so it never gets chain data.
+        /// </summary>
+        public bool TryGetChainData(out string chainData)
+        {
+            chainData = null;
+            return false;
+        }
+
         #endregion ICloningApplication
 
         /// <summary>
@@ -73,6 +92,15 @@ namespace VALLATIA.Shared
         /// application.
         /// </summary>
         public void Close() => UI.Invoke(Shutdown);
+
+        /// <summary>
+        /// Starts the program again and closes this one (after a dependency was installed).
+        /// </summary>
+        public void Restart()
+        {
+            System.Diagnostics.Process.Start(Assembly.GetEntryAssembly().Location);
+            Close();
+        }
 
         /// <summary>
         /// ToDictionary throws on a duplicate key, and entry.Value.ToString() throws for a null
@@ -89,7 +117,7 @@ namespace VALLATIA.Shared
         public async Task ModelListFetchErrorAsync(string error, ErrorCode? code)
         {
             await Logger.E(LogTag.Cloning, code, error);
-            await Navigation.NavigateToAsync(CloningPage.EmailLogin);
+            await Navigation.NavigateToAsync(new CloningPage.EmailLogin());
         }
 
         protected override void OnStartup(StartupEventArgs e)
@@ -99,6 +127,8 @@ namespace VALLATIA.Shared
             // Subscribed after base.OnStartup so exceptions raised on the dispatcher thread from
             // here on reach the handler.
             DispatcherUnhandledException += Current_DispatcherUnhandledException;
+            // Log files, the error boxes of logged errors and the crash report of the PC layer.
+            PCLogging.SetupLogger(() => this.ToServerUtils(), Windows.WPFLogging.MessageBox);
 
             var version = Assembly.GetExecutingAssembly().GetName().Version;
             // GetName().Version can be null, so the log line falls back to a fixed text.
@@ -124,8 +154,8 @@ namespace VALLATIA.Shared
             }
 
             await PCLogging.HandleExceptionAsync(
-                LogTag.Crossroads,
-                Current.Http.GetClient(),
+                Current.ToServerUtils(),
+                false,
                 e,
                 ev => ev.Exception);
         }

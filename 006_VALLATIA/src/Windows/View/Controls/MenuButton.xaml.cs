@@ -51,7 +51,7 @@ namespace VALLATIA.Windows.View.Controls
 		{
 			if (key == null) throw new ArgumentNullException(nameof(key));
 			var code = key.GetHashCode();
-			return ComponentModel.DesignerProperties.GetIsInDesignMode(this) ? new SolidColorBrush(Color.FromRgb((byte) (code / 65536), (byte) (code / 256), (byte) code)) : (Brush) App.Current.Resources[key];
+			return ComponentModel.DesignerProperties.GetIsInDesignMode(this) ? new SolidColorBrush(Color.FromRgb((byte) (code / 65536), (byte) (code / 256), (byte) code)) : (Brush) System.Windows.Application.Current.Resources[key];
 		}
 
 		private void MainGrid_MouseEnter(object sender, MouseEventArgs e)

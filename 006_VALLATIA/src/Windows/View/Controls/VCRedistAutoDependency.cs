@@ -176,7 +176,7 @@ namespace VALLATIA.Windows.View.Controls
 
         protected void Process_Exited(object sender, EventArgs e)
         {
-            App.Current.Restart();
+            Shared.App.Current.Restart();
         }
     }
 }

@@ -9,7 +9,7 @@ namespace VALLATIA.Windows.View.Controls {
         public VCRedistAutoDependencyDialog() {
             // Owner is set before InitializeComponent, so the dialog centres on and stays above
             // the main window.
-            Owner = Application.Current.MainWindow;
+            Owner = System.Windows.Application.Current.MainWindow;
 
             InitializeComponent();
         }

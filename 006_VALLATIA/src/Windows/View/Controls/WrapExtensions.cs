@@ -1,4 +1,3 @@
-using VALLATIA.Portable.Model.Vehicle;
 using VALLATIA.Portable.View.Controls;
 using VALLATIA.Portable.View.Reactive;
 using VALLATIA.Windows.View.Controls.Wrappers;

@@ -105,7 +105,7 @@ namespace VALLATIA.Windows.View.Pages
 
         private void CheckVCRedist()
         {
-            new VCRedistAutoDependency(RuleName: "app_logs.stak_dependency").RegistryCheckAndInstall();
+            new VCRedistAutoDependency(logCmd: "app_logs.stak_dependency", is64Bit: Environment.Is64BitOperatingSystem).RegistryCheckAndInstall();
         }
         #endregion
         #region events

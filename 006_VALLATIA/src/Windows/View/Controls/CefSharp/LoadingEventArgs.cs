@@ -2,6 +2,8 @@ using System;
 
 namespace VALLATIA.Windows.View.Controls.CefSharp
 {
+    public delegate void OnLoadingHandler(object sender, LoadingEventArgs e);
+
     public class LoadingEventArgs : EventArgs
     {
         /// <summary>

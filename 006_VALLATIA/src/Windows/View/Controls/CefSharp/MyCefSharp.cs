@@ -4,7 +4,6 @@ using CefSharp.Wpf;
 using VALLATIA.Portable.Log;
 using VALLATIA.Portable.Application.ServerUtils;
 using VALLATIA.Portable.Properties;
-using VALLATIA.Portable.Util;
 using System;
 using System.Globalization;
 using System.IO;
@@ -14,9 +13,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using VALLATIA.Windows.View.Controls.CefSharp.Utils;
 using RequestHandler = VALLATIA.Windows.View.Controls.CefSharp.RequestHandler;
-using VALLATIA.Portable.Resources;
-using VALLATIA.Windows.View.Cloning.Sidebar;
-using VALLATIA.Windows.View.Cloning;
 
 namespace VALLATIA.Windows.View.Controls.CefSharp
 {
@@ -131,9 +127,9 @@ namespace VALLATIA.Windows.View.Controls.CefSharp
 
                 double myFooterLogoWidth = 0;
 
-                if (VALLATIA.Portable.App.Current.Resources.Contains("MyFooterLogoWidth"))
+                if (System.Windows.Application.Current.Resources.Contains("MyFooterLogoWidth"))
                 {
-                    myFooterLogoWidth = Convert.ToDouble(VALLATIA.Portable.App.Current.Resources["MyFooterLogoWidth"]);
+                    myFooterLogoWidth = Convert.ToDouble(System.Windows.Application.Current.Resources["MyFooterLogoWidth"]);
                 }
 
                 // The resized logo is encoded once, and only when a positive width resource

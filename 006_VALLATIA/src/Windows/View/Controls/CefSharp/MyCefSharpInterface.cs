@@ -2,8 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALLATIA.Portable;
-using VALLATIA.Portable.Application.CloningPage;
-using VALLATIA.Portable.Controller.Duplication.States.WriteInfo;
+using VALLATIA.Portable.Application;
+using static VALLATIA.Portable.Application.CloningPage;
+using static VALLATIA.Portable.Controller.Duplication.States.WriteInfo;
 using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Model.Tool;
 using VALLATIA.Portable.Properties;
@@ -24,7 +25,7 @@ namespace VALLATIA.Windows.View.Controls.CefSharp
 
         public void NavigateToVALLATIACloning()
         {
-            App.Current.Navigation.NavigateToAsync(new Main(null, null));
+            App.Current.Navigation.NavigateToAsync(new Main());
         }
 
         public void NavigateToVALLATIAPrecodingVIN(string vin, string options = null)

@@ -1,4 +1,3 @@
-using VALLATIA.Portable.Reactive;
 using VALLATIA.Portable.View.Controls;
 using VALLATIA.Portable.View.Reactive;
 using System.Windows.Controls;

@@ -16,7 +16,7 @@ namespace VALLATIA.Windows.View.Controls.Wrappers {
 
         public IObservableProperty<bool> Editable => this.Control.Editable;
 
-        public IObservableProperty<System.Collections.Generic.List<(string Key, string Value)>> Items => this.Control.Items;
+        public IObservableProperty<System.Collections.Generic.List<(string key, string value)>> Items => this.Control.Items;
         
         public EditableComboBoxWrapper(EditableComboBox control) : base(control) {
             this.SelectedIndex = ObservableProperty.Create<int, System.EventHandler<SelectionChangedEventArgs>>(

@@ -1,6 +1,5 @@
 using System;
 using VALLATIA.Portable.Application;
-using VALLATIA.Portable.Reactive;
 using VALLATIA.Portable.View.Controls;
 using VALLATIA.Portable.View.Reactive;
 using VALLATIA.Windows.Extensions;

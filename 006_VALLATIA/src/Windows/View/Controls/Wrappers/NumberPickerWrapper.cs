@@ -1,4 +1,3 @@
-using VALLATIA.Portable.Reactive;
 using VALLATIA.Portable.View.Controls;
 using System;
 

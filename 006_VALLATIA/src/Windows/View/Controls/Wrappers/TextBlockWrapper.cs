@@ -1,4 +1,3 @@
-using VALLATIA.Portable.Reactive;
 using System.Windows.Controls;
 using VALLATIA.Portable.View.Controls;
 using VALLATIA.Portable.View.Reactive;
@@ -33,7 +32,7 @@ namespace VALLATIA.Windows.View.Controls.Wrappers
             }
         }
 
-        public IObservable<(ILabel self, T t)> ObserveOn<T>(IObservable<T> observable)
+        public IObservable<(ILabel control, T value)> ObserveOn<T>(IObservable<T> observable)
         {
             // Each pair is recast so that subscribers receive the wrapper as an ILabel together
             // with the value.
