@@ -128,7 +128,7 @@ namespace VALLATIA.Shared
             // here on reach the handler.
             DispatcherUnhandledException += Current_DispatcherUnhandledException;
             // Log files, the error boxes of logged errors and the crash report of the PC layer.
-            PCLogging.SetupLogger(() => this.ToServerUtils(), Windows.WPFLogging.MessageBox);
+            PCLogging.SetupLogger(() => this.ToServerUtils(), VALLATIA.Windows.WPFLogging.MessageBox);
 
             var version = Assembly.GetExecutingAssembly().GetName().Version;
             // GetName().Version can be null, so the log line falls back to a fixed text.
@@ -138,7 +138,7 @@ namespace VALLATIA.Shared
 
             HttpClientExtensions.UserAgent = NativeMethods.GetUserAgent();
 
-            Logger.G();
+            Logger.G(nameof(OnStartup));
         }
 
         /// <summary>

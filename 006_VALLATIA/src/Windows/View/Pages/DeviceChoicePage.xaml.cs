@@ -4,18 +4,18 @@ using System.Windows.Media;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Controller.Pages;
 using VALLATIA.Portable.Model;
+using VALLATIA.Portable.Model.Tool;
 using VALLATIA.Portable.View.Controls;
 using VALLATIA.Portable.View.Pages;
 using VALLATIA.Windows.View.Controls;
 using VALLATIA.Windows.View.Controls.Wrappers;
-using ToolController = VALLATIA.Portable.View.Controls.HighlightableClickController<VALLATIA.Portable.Model.LazyToolInfo>;
 
 namespace VALLATIA.Windows.View.Pages
 {
     /// <summary>
     /// The tools found on USB and Bluetooth, one button each; a click connects the tool.
     /// </summary>
-    public sealed partial class DeviceChoicePage : CrossPage, IDeviceChoicePage<ToolController>
+    public sealed partial class DeviceChoicePage : CrossPage, IDeviceChoicePage<HighlightableClickController<LazyToolInfo>>
     {
         public DeviceChoicePage(bool auto, CloningPage next)
         {
@@ -23,13 +23,13 @@ namespace VALLATIA.Windows.View.Pages
             DeviceList = new DeviceGrid(deviceGrid);
             ConnectingControl = connecting.Wrap();
             NoDeviceControl = noDevice.Wrap();
-            Controller = new DeviceChoiceController<ToolController, CloningPage>(Portable.App.Current, this,
-                (tool, click) => new ToolController(tool, click), auto, next);
+            Controller = new DeviceChoiceController<HighlightableClickController<LazyToolInfo>, CloningPage>(Portable.App.Current, this,
+                (tool, click) => new HighlightableClickController<LazyToolInfo>(tool, click), auto, next);
         }
 
-        public DeviceChoiceController<ToolController, CloningPage> Controller { get; }
+        public DeviceChoiceController<HighlightableClickController<LazyToolInfo>, CloningPage> Controller { get; }
 
-        public IControllerCollection<LazyToolInfo, ToolController> DeviceList { get; }
+        public IControllerCollection<LazyToolInfo, HighlightableClickController<LazyToolInfo>> DeviceList { get; }
 
         public IControl ConnectingControl { get; }
 
@@ -52,14 +52,14 @@ namespace VALLATIA.Windows.View.Pages
             {
             }
 
-            protected override void Bind(ToolController controller, Row view)
+            protected override void Bind(HighlightableClickController<LazyToolInfo> controller, Row view)
             {
                 view.Controller = controller;
                 view.Button.Content = Portable.App.Current.UI.CustomMiniName(controller.Model.Type) + " " + controller.Model.Serial;
                 view.Button.FontWeight = controller.Highlighted ? FontWeights.Bold : FontWeights.Normal;
             }
 
-            protected override Row CreateView(int i, ToolController controller)
+            protected override Row CreateView(int i, HighlightableClickController<LazyToolInfo> controller)
             {
                 var row = new Row();
                 Grid.SetRow(row.Button, i);
@@ -76,7 +76,7 @@ namespace VALLATIA.Windows.View.Pages
 
                 public Button Button { get; } = new Button { Margin = new Thickness(4) };
 
-                public ToolController Controller { get; set; }
+                public HighlightableClickController<LazyToolInfo> Controller { get; set; }
 
                 public void Remove(Panel control) => control.Children.Remove(Button);
             }

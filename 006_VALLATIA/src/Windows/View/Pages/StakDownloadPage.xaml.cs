@@ -621,7 +621,7 @@ namespace VALLATIA.Windows.View.Pages
             request["update"] = new JObject
             {
                 ["version"] = version, // here is possible leave unititialized
-                ["type"] = ToServerApp(ApplicationName)
+                ["type"] = ApplicationName.ToServerApp()
             };
 
             var fMessageResponse = await serverUtils.PostJSONRoundtripAsync("crack_service", request)

@@ -28,7 +28,7 @@ namespace VALLATIA.Windows.View.Controls.Wrappers
                 });
             // Selection changes are read from and written to the control directly, and each
             // SelectionChanged raise notifies subscribers.
-            SelectedIndex = ObservableProperty.Create(
+            SelectedIndex = ObservableProperty.Create<int, SelectionChangedEventHandler>(
                 getter: () => Control.SelectedIndex,
                 setter: index => Control.SelectedIndex = index,
                 subscribe: h => Control.SelectionChanged += h,
