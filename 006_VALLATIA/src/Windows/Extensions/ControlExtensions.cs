@@ -63,10 +63,5 @@ namespace VALLATIA.Windows.Extensions
                 else d.Dispatcher.InvokeAsync(action);
             });
         }
-
-        public static Visibility Invert(this Visibility visibility)
-        {
-            return visibility == Visibility.Visible ? Visibility.Collapsed : Visibility.Visible;
-        }
     }
 }
