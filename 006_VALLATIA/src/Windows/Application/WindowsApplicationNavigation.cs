@@ -48,9 +48,9 @@ namespace VALLATIA.Windows.Application
                 case CloningPage.PrecodingMavik _: return new WebAppPage("precoding/tree?only_mavik=true");
                 case CloningPage.PrecodingTree _: return new WebAppPage("precoding/tree");
                 case CloningPage.PrecodingVin _: return new PrecodingVinPage();
-                case CloningPage.Registration _: return new WebAppPage("registration");
                 case CloningPage.Settings _: return new SettingsPage();
                 case CloningPage.SupportChat _: return new WebAppPage("support/chat");
+                // Main, Write, PrecodingMini and Registration have no desktop page yet.
                 default: throw new ArgumentOutOfRangeException(nameof(page), page, "No desktop page");
             }
         }
@@ -66,7 +66,6 @@ namespace VALLATIA.Windows.Application
                 case CloningPage.PrecodingVin _: return Loc.Precoding_VIN;
                 case CloningPage.PrecodingChoice _:
                 case CloningPage.PrecodingTree _: return Loc.Precoding_Menu;
-                case CloningPage.Registration _: return Loc.Registration;
                 case CloningPage.Settings _: return Loc.Settings;
                 default: return Portable.App.Current.Name;
             }
