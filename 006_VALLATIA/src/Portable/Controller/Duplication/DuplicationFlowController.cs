@@ -100,7 +100,7 @@ namespace VALLATIA.Portable.Controller.Duplication
         public AsyncFlow<T> ServerRoundtripResultAsync<T>(IMessage toolReply, CrackKeyData keys) where T : class, IMessage
         {
             var message = this.CreateJSONMessage("write_code");
-            message["tool_reply"] = toolReply.RawEscaped.ToHexStringSpaceless();
+            message["tool_reply"] = toolReply.RawEscaped.ToArray().ToHexStringSpaceless();
             message["keys"] = JToken.FromObject(keys);
             return this.PostJSONRoundtripAsync("crack_service", message)
                        .Select(json => MessageFactory.FromEscapedData(((string)json["message"]).FromHexString().IsEscaped()))

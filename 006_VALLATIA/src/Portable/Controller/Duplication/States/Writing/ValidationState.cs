@@ -1,3 +1,4 @@
+using VALLATIA.Portable.AsyncFlow;
 using VALLATIA.Portable.Model.Message;
 using VALLATIA.Portable.Model.Message.Crack;
 using VALLATIA.Portable.Model.Message.Led;
@@ -58,7 +59,7 @@ namespace VALLATIA.Portable.Controller.Duplication.States.Writing
             {
                 // Local path returns synchronously, relying on a conversion to AsyncFlow, with no
                 // LED or step change.
-                return (IRoundtripMessage<H2>)original.H1.GenerateP2();
+                return original.H1.GenerateP2().LiftFlow();
             }
 
             var flow = Controller.UpdateLedsAsync(LedsState.Blink_GreenRed)

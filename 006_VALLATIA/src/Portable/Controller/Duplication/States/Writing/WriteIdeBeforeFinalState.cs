@@ -42,7 +42,7 @@ namespace VALLATIA.Portable.Controller.Duplication.States.Writing
                     .Where(key => Controller.ChangeStep(DuplicationStep.Writing))
                     .Where(key => Controller.UpdateLedsAsync(LedsState.WhileWrite))
                     .SelectMany(key => Controller.RoundtripAsync(ideWritingMessage),
-                        (key, h2) => new FinalWritingState(Controller, writeMessage, original, newCopyState, toSave));
+                        (key, h2) => (IState)new FinalWritingState(Controller, writeMessage, original, newCopyState, toSave));
         }
     }
 }
