@@ -81,6 +81,12 @@ namespace VALLATIA.Portable.Controller.Duplication
         public AsyncFlow<Unit> UpdateLedsAsync(LedsState state) =>
             Application.Serial.Controller.UpdateLedsFlow(RequestAction, CancellationToken, state);
 
+        /// <summary>
+        /// Waits until a key is on the tool and gives it: the original of a write.
+        /// </summary>
+        public AsyncFlow<Model.Key.Key> ReadOriginalAsync() =>
+            WaitKeyAsync(UserAction.InsertOriginal, key => true);
+
         public AsyncFlow<Model.Key.Key> WaitOriginalAsync(Model.Key.Key original) =>
             WaitKeyAsync(UserAction.InsertOriginal, key => SameKey(key, original));
 
