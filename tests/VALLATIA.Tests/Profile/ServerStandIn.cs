@@ -29,14 +29,24 @@ namespace VALLATIA.Tests
         private readonly Process process;
         private readonly HttpClient http = new HttpClient();
 
-        public ServerStandIn()
+        /// <summary>
+        /// The seed data is that of stubs/Server, changed by <paramref name="seed"/> when given.
+        /// </summary>
+        public ServerStandIn(Action<JObject> seed = null)
         {
             var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(ServerStandIn).Assembly.Location));
             while (!File.Exists(Path.Combine(dir.FullName, "stubs", "Server", "seed.json")))
                 dir = dir.Parent ?? throw new InvalidOperationException("stubs/Server not found");
             var stub = Path.Combine(dir.FullName, "stubs", "Server");
             var exe = Directory.GetFiles(Path.Combine(stub, "bin"), "Server.exe", SearchOption.AllDirectories)[0];
-            process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port 0 --data \"{Path.Combine(stub, "seed.json")}\"")
+            var data = Path.Combine(stub, "seed.json");
+            if (seed != null)
+            {
+                var json = JObject.Parse(File.ReadAllText(data));
+                seed(json);
+                File.WriteAllText(data = Path.GetTempFileName(), json.ToString());
+            }
+            process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port 0 --data \"{data}\"")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true
