@@ -8,6 +8,7 @@ using VALLATIA.Portable.Serial.Connections;
 using VALLATIA.Portable.View;
 using VALLATIA.Portable.View.Controls;
 using VALLATIA.Portable.View.Pages;
+using VALLATIA.Portable.View.Reactive;
 using Xunit;
 
 namespace VALLATIA.Tests.Pages

@@ -1,5 +1,5 @@
-using System;
 using VALLATIA.Portable.View.Controls;
+using VALLATIA.Portable.View.Reactive;
 
 namespace VALLATIA.Portable.View.Pages
 {
@@ -11,7 +11,7 @@ namespace VALLATIA.Portable.View.Pages
 		/// <summary>
 		/// True while the page has a step to go back to; the header shows its back button.
 		/// </summary>
-		IObservable<bool> CanGoBack { get; }
+		IObservableProperty<bool> CanGoBack { get; }
 
 		IEepromInitial Initial { get; }
 	}

@@ -15,6 +15,7 @@ namespace VALLATIA.Portable.Controller.Update.States.Firmware
     using VALLATIA.Portable.Extensions.Async;
     using VALLATIA.Portable.Log;
     using VALLATIA.Portable.Model.Message;
+    using VALLATIA.Portable.Model.Message.Update;
     using VALLATIA.Portable.Model.Tool;
     using VALLATIA.Portable.Model.UI;
     using VALLATIA.Portable.Model;
