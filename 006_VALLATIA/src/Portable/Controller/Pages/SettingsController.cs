@@ -31,9 +31,19 @@ namespace VALLATIA.Portable.Controller.Pages
 			{
 				foreach (var tool in tools)
 				{
+					// The copy reports its end even after a failed file: a failure stays shown.
+					var failed = false;
 					var controller = new FirmwareUpdateController(tool, this.Application);
-					controller.StatusUpdate += this.ControllerOnStatusUpdate;
-					controller.Failure += this.ControllerOnFailure;
+					controller.StatusUpdate += (sender, e) =>
+					{
+						if (!failed)
+							this.ShowStatus(e.Percent / 100, e.Step == UpdateStep.UpdateCompleted ? Loc.Done : $"{e.Percent:F2}%");
+					};
+					controller.Failure += (sender, e) =>
+					{
+						failed = true;
+						this.ShowStatus(null, Loc.Error);
+					};
 					await controller.UpdateAsync();
 				}
 			}
@@ -41,16 +51,6 @@ namespace VALLATIA.Portable.Controller.Pages
 			{
 				this.Page.Updating = false;
 			}
-		}
-
-		private void ControllerOnFailure(object sender, EventArgs e)
-		{
-			this.ShowStatus(null, Loc.Error);
-		}
-
-		private void ControllerOnStatusUpdate(object sender, StepUpdateEventArgs e)
-		{
-			this.ShowStatus(e.Percent / 100, e.Step == UpdateStep.UpdateCompleted ? Loc.Done : $"{e.Percent:F2}%");
 		}
 
 		private void ShowStatus(double? progress, string status)
