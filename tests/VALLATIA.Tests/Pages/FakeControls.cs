@@ -7,10 +7,10 @@ using VALLATIA.Portable.View.Reactive;
 namespace VALLATIA.Tests.Pages
 {
     /// <summary>
-    /// A control of a page, held in memory: label, button, text box or check box; it keeps the
+    /// A control of a page, held in memory: label, button, (hinted) text box or check box; it keeps the
     /// colours last set and raises its events when the test clicks, presses or types.
     /// </summary>
-    internal sealed class FakeControl : ILabel, IButton, ITextBox, ICheckBox
+    internal sealed class FakeControl : ILabel, IButton, IHintedTextBox, ICheckBox
     {
         public event EventHandler Click;
         public event EventHandler MouseDown;
@@ -24,6 +24,7 @@ namespace VALLATIA.Tests.Pages
         public IObservableProperty<bool> IsChecked { get; } = new ObservableProperty<bool>(false);
         public string Tag => null;
         public int MarginRight { set { } }
+        public bool IsDefault => string.IsNullOrEmpty(Text.Value);
         public (byte a, byte r, byte g, byte b) Foreground { get; private set; }
         public (byte a, byte r, byte g, byte b) Background { get; private set; }
 
@@ -41,6 +42,8 @@ namespace VALLATIA.Tests.Pages
             Text.Value = text;
             Enter?.Invoke(this, EventArgs.Empty);
         }
+
+        public void FocusText() { }
 
         public void SetForegroundColor(byte a, byte r, byte g, byte b) => Foreground = (a, r, g, b);
         public void SetBackgroundColor(byte a, byte r, byte g, byte b) => Background = (a, r, g, b);
