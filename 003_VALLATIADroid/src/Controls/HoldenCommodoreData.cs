@@ -4,6 +4,7 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
+using VALLATIA.DroidLibrary.Controls;
 using VALLATIA.DroidLibrary.Controls.My;
 using VALLATIA.DroidLibrary.Extensions;
 using VALLATIA.Portable.Controller.Controls;

@@ -338,7 +338,7 @@ namespace VALLATIA.Droid.Pages
                     }
                 }
 
-                var html = value.ToHtml(null, mCustomFontString);
+                var html = Markdown.ToHtml(value, null, mCustomFontString);
                 // A null base URL is passed, so the HTML can't resolve relative resources. The
                 // font has to travel inline as base64.
                 privacy.LoadData(html, "text/html; charset=UTF-8", null);

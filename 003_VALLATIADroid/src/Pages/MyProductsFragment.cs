@@ -5,7 +5,6 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using VALLATIA.DroidLibrary.Controls.My;
-using VALLATIA.DroidLibrary.ViewPager;
 using VALLATIA.Portable;
 using VALLATIA.Portable.Controller.Old;
 using VALLATIA.Portable.Model.EventArguments;

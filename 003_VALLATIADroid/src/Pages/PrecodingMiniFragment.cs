@@ -2,7 +2,6 @@ using VALLATIA.Droid.Serial;
 using VALLATIA.DroidLibrary;
 using VALLATIA.DroidLibrary.Controls.My;
 using VALLATIA.DroidLibrary.Serial;
-using VALLATIA.DroidLibrary.Utils;
 using VALLATIA.Portable.Application;
 using AppX = VALLATIA.Portable.App;
 using VALLATIA.Portable.Application.ServerUtils;

@@ -6,7 +6,6 @@ using VALLATIA.DroidLibrary;
 using VALLATIA.Droid.Serial;
 using VALLATIA.DroidLibrary.Controls;
 using VALLATIA.DroidLibrary.Controls.My;
-using VALLATIA.Droid.Fragments;
 using VALLATIA.DroidLibrary.Serial;
 using VALLATIA.Portable.Application.ServerUtils;
 using VALLATIA.Portable.Controller.Pages;
@@ -57,7 +56,7 @@ namespace VALLATIA.Droid.Pages
             base.OnStart();
             // Asks to reconnect to a serial device that is already attached each time the fragment
             // becomes visible.
-            AndroidSerialController.RequestForExisting(Activity);
+            DroidLibrary.Serial.AndroidSerialController.RequestForExisting(Activity);
         }
 
         protected override void SetupViews(View view)

@@ -345,7 +345,7 @@ namespace VALLATIA.Droid.Controls.My
             private async void RefreshTokenOrReauthenticate(WebView view)
             {
                 view.Destroy();
-                await Logger.E(Portable.ADT.Fallible.ErrorCode.Unexpected, "Reauthenticate!");
+                await Logger.E(Portable.Log.ErrorCode.Unexpected, "Reauthenticate!");
                 var flow = App.Current.ToServerUtils().FetchAndStoreTokenFlow();
                 flow = flow.Select(x =>
                 {
