@@ -13,7 +13,6 @@ using VALLATIA.Portable.ADT;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Application.ServerUtils;
 using VALLATIA.Portable.Controller;
-using VALLATIA.Portable.Extensions.Linq;
 using static VALLATIA.Portable.Extensions.ServerUtils;
 using VALLATIA.Portable.Model;
 using VALLATIA.Portable.Model.Tool;
@@ -24,7 +23,6 @@ using VALLATIA.Portable.View.Reactive;
 using Android.App;
 using VALLATIA.DroidLibrary;
 using VALLATIA.DroidLibrary.Controls;
-using VALLATIA.Portable.View.Reactive.Extensions;
 
 namespace VALLATIA.Droid.Controls
 {

@@ -4,7 +4,6 @@ using Android.Views;
 using Android.Widget;
 using VALLATIA.Portable;
 using VALLATIA.Portable.ADT;
-using VALLATIA.Portable.AsyncFlow.Extensions;
 using VALLATIA.Portable.Model.Tool;
 using VALLATIA.Portable.Properties;
 using VALLATIA.Portable.View.Controls;

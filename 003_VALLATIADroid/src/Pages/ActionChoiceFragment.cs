@@ -13,8 +13,6 @@ using VALLATIA.Portable;
 using VALLATIA.Portable.ADT.Fallible;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Application.ServerUtils;
-using VALLATIA.Portable.Controller.DataController;
-using VALLATIA.Portable.Controller.FormsControl;
 using VALLATIA.Portable.Controller.Pages;
 using VALLATIA.Portable.Properties;
 using VALLATIA.Portable.View.Controls;

@@ -5,11 +5,8 @@ using VALLATIA.Portable;
 using VALLATIA.Portable.Controller;
 using VALLATIA.Portable.Controller.Old;
 using VALLATIA.Portable.Model;
-using VALLATIA.Portable.Model.Old;
-using VALLATIA.Portable.Message;
 using VALLATIA.Portable.Properties;
 using VALLATIA.Portable.View.Pages;
-using VALLATIA.Portable.Netpay;
 
 namespace VALLATIA.Droid.Pages
 {

@@ -1,7 +1,6 @@
 using System;
 using Android.OS;
 using VALLATIA.Portable.Application;
-using VALLATIA.Portable.Application.ClonePages;
 using VALLATIA.Portable.Application.ServerUtils;
 using VALLATIA.Portable.View.Pages;
 using VALLATIA.Shared.Controller.WebApp.Pages;
@@ -23,7 +22,7 @@ namespace VALLATIA.Droid.Pages
 
         protected abstract string Url { get; }
 
-        private ICloningApplication application = App.Current;
+        private ICloningApplication application = Portable.App.Current;
 
         public override IServerUtilsApplication Application => application;
 

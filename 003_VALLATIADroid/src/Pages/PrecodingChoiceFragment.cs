@@ -6,7 +6,6 @@ using IAppX = VALLATIA.Portable.Application.ICloningApplication;
 using AppX = VALLATIA.Portable.App;
 using VALLATIA.Portable.Application.ServerUtils;
 using Android.Views;
-using VALLATIA.Portable.Pages;
 using VALLATIA.Portable.Properties;
 using VALLATIA.Portable.View.Controls;
 

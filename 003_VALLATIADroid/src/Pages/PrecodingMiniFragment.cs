@@ -7,7 +7,6 @@ using AppX = VALLATIA.Portable.App;
 using VALLATIA.Portable.Application.ServerUtils;
 using VALLATIA.Portable.Controller;
 using VALLATIA.Portable.Controller.Duplication.States;
-using VALLATIA.Portable.Pages;
 using VALLATIA.Portable.Properties;
 using Android.Views;
 
