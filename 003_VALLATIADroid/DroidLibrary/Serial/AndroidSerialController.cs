@@ -12,7 +12,7 @@ namespace VALLATIA.DroidLibrary.Serial
 	/// <summary>
 	/// The USB devices of the app. A cloning tool (an 884) gets its port once the user allows it;
 	/// any other device is an OBD device, listed with its connection as it is attached (the device
-	/// filter of the app lets it in) and taken off the list when detached.
+	/// filter of the app lets it in) and taken off the list, its connection closed, when detached.
 	/// </summary>
 	public static class AndroidSerialController
 	{
@@ -165,7 +165,10 @@ namespace VALLATIA.DroidLibrary.Serial
 				obdDevices.RemoveAll(removed.Contains);
 			}
 			foreach (var device in removed)
+			{
+				device.Detached();
 				OBDDetached?.Invoke(null, new OBDEventArgs(device));
+			}
 		}
 
 		public sealed class OBDEventArgs : EventArgs

@@ -6,7 +6,6 @@ using VALLATIA.DroidLibrary;
 using VALLATIA.DroidLibrary.Controls;
 using VALLATIA.DroidLibrary.Controls.My;
 using VALLATIA.DroidLibrary.Fragments;
-using VALLATIA.DroidLibrary.Util;
 using VALLATIA.Portable;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Application.ServerUtils;

@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 using VALLATIA.DroidLibrary.Controls;
 using VALLATIA.DroidLibrary.Controls.My;
-using VALLATIA.DroidLibrary.Util;
 using VALLATIA.Portable;
 using VALLATIA.Portable.Application.ServerUtils;
 using VALLATIA.Portable.Controller.Old;
