@@ -207,7 +207,7 @@ namespace VALLATIA.Droid.Controls
                 featureTextView.SetTextAppearance(Android.Resource.Attribute.TextAppearanceMedium);
             }
 
-            var color = new Color(64, 64, 64);
+            var color = new Android.Graphics.Color(64, 64, 64);
 
             featureTextView.SetLinkTextColor(color);
             featureTextView.SetTextColor(color);

@@ -11,6 +11,7 @@ using VALLATIA.Portable.Application.ServerUtils;
 using VALLATIA.Portable.Controller.Old;
 using VALLATIA.Portable.View.Controls;
 using VALLATIA.Portable.View.Pages;
+using VALLATIA.Portable.View.Old;
 using System.Collections.Generic;
 using Android.Views.InputMethods;
 using Android.Content;

@@ -407,7 +407,7 @@ namespace VALLATIA.Droid.Controls.My
             private string GetErrorPageHtml(string requestUrl, int retryTime, string errorMessage, string errorCode = null)
             {
                 string html = string.Empty;
-                Android.Graphics.Color backgroundColor = Color.Argb(255, 255, 255, 255);
+                Android.Graphics.Color backgroundColor = Android.Graphics.Color.Argb(255, 255, 255, 255);
                 try { backgroundColor = App.Current.UI.Activity.Resources.GetColor(Resource.Color.WebViewBackgroundColor); } catch { }
                 try
                 {
