@@ -1,18 +1,23 @@
 using Android.Views;
 using Android.Widget;
+using VALLATIA.DroidLibrary.Controls.My;
 using VALLATIA.DroidLibrary.Fragments;
 using VALLATIA.Portable.Application;
+using VALLATIA.Portable.Application.ServerUtils;
 using VALLATIA.Portable.Controller;
 using VALLATIA.Portable.Controller.Duplication.States;
+using VALLATIA.Portable.Controller.Pages;
+using VALLATIA.Portable.View.Controls;
+using VALLATIA.Portable.View.Pages;
 
 namespace VALLATIA.DroidLibrary
 {
 	/// <summary>
-	/// The write page: it writes a key from the write info (a VIN, a precoding message) or, with
-	/// none, copies an original key; cancelled, the app goes back to onCancelPage. The portable
-	/// core has no controller of the write page yet, so the page shows the write info only.
+	/// The write page: its status shows what the user must do, each step of the write and the
+	/// outcome; it first shows the write info (the VIN, the precoding message) it was opened with.
+	/// Cancelled, the app goes back to onCancelPage.
 	/// </summary>
-	public abstract class MainFragment : AutoFragment
+	public abstract class MainFragment : CrossFragment<WriteController>, IWritePage
 	{
 		protected readonly WriteInfo writeInfo;
 		protected readonly CloningPage onCancelPage;
@@ -24,8 +29,12 @@ namespace VALLATIA.DroidLibrary
 			this.onCancelPage = onCancelPage;
 		}
 
+		public ILabel Status { get; private set; }
+
+		public override IServerUtilsApplication Application => Portable.App.Current;
+
 		/// <summary>
-		/// None: the view is made in code.
+		/// None: the view, the status, is made in code.
 		/// </summary>
 		protected override int LayoutId => 0;
 
@@ -34,8 +43,10 @@ namespace VALLATIA.DroidLibrary
 			Text = writeInfo is WriteInfo.FromVIN vin ? vin.Vin : (writeInfo as WriteInfo.Precoding)?.Message ?? string.Empty
 		};
 
-		protected override void SetupViews(View view)
+		protected override WriteController OnPageCreate(View view)
 		{
+			Status = new MyTextView((TextView)view);
+			return new WriteController(Portable.App.Current, this);
 		}
 	}
 }
