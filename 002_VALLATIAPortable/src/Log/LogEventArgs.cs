@@ -1,4 +1,5 @@
 using System;
+using VALLATIA.Portable.Extensions;
 
 namespace VALLATIA.Portable.Log
 {

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
 namespace VALLATIA.Portable.Log
@@ -15,9 +16,9 @@ namespace VALLATIA.Portable.Log
         public static event AsyncEventHandler<LogEventArgs> UserLogging;
 
         /// <summary>
-        /// A trace line for following the flow while developing.
+        /// A trace line for following the flow while developing, with the member it comes from.
         /// </summary>
-        public static void G(string message) => Log(LogLevel.Silly, null, null, message);
+        public static void G(string message = null, [CallerMemberName] string member = "") => Log(LogLevel.Silly, null, null, $"{member}: {message}");
 
         public static void D(string message) => Log(LogLevel.Debug, null, null, message);
 

@@ -138,7 +138,7 @@ namespace VALLATIA.Shared
 
             HttpClientExtensions.UserAgent = NativeMethods.GetUserAgent();
 
-            Logger.G(nameof(OnStartup));
+            Logger.G();
         }
 
         /// <summary>

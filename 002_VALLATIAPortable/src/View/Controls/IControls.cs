@@ -79,7 +79,7 @@ namespace VALLATIA.Portable.View.Controls
 	/// <summary>
 	/// The key position and code pickers of a Holden Commodore key.
 	/// </summary>
-	public interface IHoldenCommodoreData : IControl
+	public interface IHoldenCommodoreData : IVisible
 	{
 		int Code { get; }
 		IReadOnlyList<INumberPicker> KeyCodePickers { get; }

@@ -7,6 +7,7 @@ using Android.Widget;
 using VALLATIA.DroidLibrary.Extensions;
 using VALLATIA.Portable.ADT;
 using VALLATIA.Portable.ADT.Fallible;
+using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Log;
 using VALLATIA.Portable.View.Controls;
 

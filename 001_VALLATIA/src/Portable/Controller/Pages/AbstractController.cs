@@ -15,9 +15,9 @@ namespace VALLATIA.Portable.Controller.Pages
             Application = application ?? throw new ArgumentNullException(nameof(application));
             Page = page ?? throw new ArgumentNullException(nameof(page));
             Page.PageLoaded +=
-                Log.LogExtensions.SafeWrapAsync(PageLoadedAsync);
+                Extensions.LogExtensions.SafeWrapAsync(PageLoadedAsync);
             Application.Navigation.PageUnloaded +=
-                Log.LogExtensions.SafeWrapAsync(PageUnloadedAsync);
+                Extensions.LogExtensions.SafeWrapAsync(PageUnloadedAsync);
         }
 
         protected virtual Task PageUnloadedAsync()

@@ -11,7 +11,7 @@ namespace VALLATIA.Portable.View.Controls
     /// <summary>
     /// The items as string pairs.
     /// </summary>
-    IObservableProperty<IReadOnlyList<(string, string)>> Items { get; }
+    IObservableProperty<List<(string key, string value)>> Items { get; }
 
     IObservableProperty<string> SelectedKey { get; }
   }

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using JetBrains.Annotations;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Controller.Duplication.States;
+using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Log;
 using VALLATIA.Portable.Properties;
 using VALLATIA.Portable.View.Controls;

@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Controller.Pages;
+using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Log;
 using VALLATIA.Portable.Model;
 using VALLATIA.Portable.View.Controls;

@@ -1,8 +1,9 @@
 using System;
 using System.Threading.Tasks;
 using VALLATIA.Portable.ADT.Fallible;
+using VALLATIA.Portable.Log;
 
-namespace VALLATIA.Portable.Log
+namespace VALLATIA.Portable.Extensions
 {
     /// <summary>
     /// Wraps handlers so that an exception they throw is logged instead of ending the program.
