@@ -13,7 +13,6 @@ using VALLATIA.Portable.ADT;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Application.ServerUtils;
 using VALLATIA.Portable.Controller;
-using VALLATIA.Portable.Extensions.Linq;
 using static VALLATIA.Portable.Extensions.ServerUtils;
 using VALLATIA.Portable.Model;
 using VALLATIA.Portable.Model.Tool;
@@ -24,7 +23,6 @@ using VALLATIA.Portable.View.Reactive;
 using Android.App;
 using VALLATIA.DroidLibrary;
 using VALLATIA.DroidLibrary.Controls;
-using VALLATIA.Portable.View.Reactive.Extensions;
 
 namespace VALLATIA.Droid.Controls
 {
@@ -209,7 +207,7 @@ namespace VALLATIA.Droid.Controls
                 featureTextView.SetTextAppearance(Android.Resource.Attribute.TextAppearanceMedium);
             }
 
-            var color = new Color(64, 64, 64);
+            var color = new Android.Graphics.Color(64, 64, 64);
 
             featureTextView.SetLinkTextColor(color);
             featureTextView.SetTextColor(color);

@@ -2,13 +2,11 @@ using VALLATIA.Droid.Serial;
 using VALLATIA.DroidLibrary;
 using VALLATIA.DroidLibrary.Controls.My;
 using VALLATIA.DroidLibrary.Serial;
-using VALLATIA.DroidLibrary.Utils;
 using VALLATIA.Portable.Application;
 using AppX = VALLATIA.Portable.App;
 using VALLATIA.Portable.Application.ServerUtils;
 using VALLATIA.Portable.Controller;
 using VALLATIA.Portable.Controller.Duplication.States;
-using VALLATIA.Portable.Pages;
 using VALLATIA.Portable.Properties;
 using Android.Views;
 
