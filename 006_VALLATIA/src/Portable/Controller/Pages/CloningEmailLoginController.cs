@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using JetBrains.Annotations;
 using VALLATIA.Portable.Application;
+using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Log;
 using VALLATIA.Portable.Model;
 using VALLATIA.Portable.View.Controls;
