@@ -7,6 +7,13 @@ namespace VALLATIA.Portable.Extensions
     public static class EnumerableExtensions
     {
         /// <summary>
+        /// True when both sequences hold equal items in the same order; two nulls are equal, a null
+        /// never equals a sequence.
+        /// </summary>
+        public static bool ArrayEquals<T>(this IEnumerable<T> left, IEnumerable<T> right) =>
+            left == null || right == null ? left == null && right == null : left.SequenceEqual(right);
+
+        /// <summary>
         /// The head, then the tail.
         /// </summary>
         public static IEnumerable<T> Cons<T>(T head, IEnumerable<T> tail) => head.Singleton().Concat(tail);
@@ -21,11 +28,5 @@ namespace VALLATIA.Portable.Extensions
         /// </summary>
         public static Tuple<IEnumerator<T>, IEnumerator<T>> Partition<T>(this IEnumerable<T> source, Func<T, bool> partitioner) =>
             PartitionEnumerable<T>.GetEnumerators(source, partitioner);
-
-        /// <summary>
-        /// Same length and same items in the same order; two nulls are equal.
-        /// </summary>
-        public static bool ArrayEquals<T>(this T[] left, T[] right) =>
-            left == null ? right == null : right != null && left.SequenceEqual(right);
     }
 }
