@@ -1,9 +1,8 @@
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
+using VALLATIA.Portable.ADT;
 using VALLATIA.Portable.ADT.Fallible;
 using VALLATIA.Portable.Log;
 using VALLATIA.Portable.Model;
@@ -78,12 +77,8 @@ namespace VALLATIA.Tests
         [Fact]
         public async Task ASilentToolTimesOut()
         {
-            var silent = new TcpListener(IPAddress.Loopback, 0);
-            silent.Start();
-            var connection = new TcpConnection(((IPEndPoint)silent.LocalEndpoint).Port) { DeviceTypeTimeoutCoefficent = 0.1 };
+            var connection = new SilentConnection { DeviceTypeTimeoutCoefficent = 0.1 };
             var result = await connection.RoundtripAsync(EmptyMessage.PC);
-            connection.Close();
-            silent.Stop();
 
             Assert.Equal(ErrorCode.SerialTimeout, Assert.IsType<Failed<HC>>(result).Code);
         }
@@ -98,6 +93,26 @@ namespace VALLATIA.Tests
 
             Assert.IsType<Success<int>>(result);
             Assert.Equal(content, File.ReadAllBytes(Path.Combine(device.State, "uploads", "fw.bin")));
+        }
+
+        /// <summary>
+        /// A tool that takes every request and never answers.
+        /// </summary>
+        private sealed class SilentConnection : BufferedConnection
+        {
+            public override string Port => "silent";
+
+            protected override bool IsOpen => true;
+
+            protected override CancellableFallible<Unit> Open() => Unit.Instance;
+
+            protected override CancellableFallible<int> Read(byte[] buffer, int offset, int count, int timeout)
+            {
+                Thread.Sleep(timeout);
+                return 0;
+            }
+
+            protected override CancellableFallible<Unit> Write(byte[] buffer, int offset, int count, int timeout) => Unit.Instance;
         }
 
         /// <summary>

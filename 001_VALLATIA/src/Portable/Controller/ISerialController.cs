@@ -1,7 +1,5 @@
-using VALLATIA.Cloning.Controller;
-using VALLATIA.Portable.Messages;
-using VALLATIA.Portable.Messages.KeyInfo;
-using VALLATIA.Portable.Model.Keys;
+using VALLATIA.Portable.Model.Key;
+using VALLATIA.Portable.Model.Message.KeyInfo;
 using VALLATIA.Portable.View;
 using VALLATIA.Portable.ADT;
 using System;
@@ -37,7 +35,7 @@ namespace VALLATIA.Portable.Controller
     /// <summary>
     /// Sets the device LEDs; state is optional.
     /// </summary>
-    AsyncFlow<Unit> UpdateLedsFlow(RequestActionDelegate controller, CancellationToken token, Messages.Led.LedsState? state = null);
+    AsyncFlow<Unit> UpdateLedsFlow(RequestActionDelegate controller, CancellationToken token, Model.Message.Led.LedsState? state = null);
 
     /// <summary>
     /// Completes when the key that was read before has been removed.

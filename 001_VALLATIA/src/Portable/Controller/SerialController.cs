@@ -1,4 +1,3 @@
-using VALLATIA.Cloning.Controller;
 using VALLATIA.Portable.ADT.Fallible;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Log;

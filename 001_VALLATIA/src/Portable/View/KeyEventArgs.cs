@@ -7,11 +7,11 @@ namespace VALLATIA.Portable.View
     /// </summary>
     public sealed class KeyEventArgs : EventArgs
     {
-        public KeyEventArgs(Model.Keys.Key key)
+        public KeyEventArgs(Model.Key.Key key)
         {
             Key = key;
         }
 
-        public Model.Keys.Key Key { get; }
+        public Model.Key.Key Key { get; }
     }
 }

@@ -86,7 +86,7 @@ namespace VALLATIA.Portable.Serial.Connections
             }
             else if (task == timeoutTask)
             {
-                Log.Logger.G($"Elapsed {timeoutTask.Result} in {callerMember} ({path})");
+                Log.Logger.G($"Elapsed {timeoutTask.Result} ({path})", callerMember);
                 return Log.ErrorCode.SerialTimeout;
             }
             else
