@@ -18,7 +18,7 @@ namespace VALLATIA.Portable.Model.Message.KeyInfo
 	}
 
 	/// <summary>
-	/// The key read: its <see cref="Key.KeyType"/> byte, then its data.
+	/// The key read: its <see cref="KeyType"/> byte, then its data.
 	/// </summary>
 	public sealed class H1 : Message
 	{
