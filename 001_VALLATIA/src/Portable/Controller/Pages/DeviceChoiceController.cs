@@ -24,7 +24,7 @@ using IConnection = VALLATIA.Portable.Serial.Connections.IConnection;
 namespace VALLATIA.Portable.Controller.Pages
 {
   public sealed class DeviceChoiceController<TC, TN> : SharedAbstractController<IDeviceChoicePage<TC>, TN> where TC : class, IController, IHighlightable
-                                                                                                               where TN : struct, INavigationPage
+                                                                                                               where TN : class, INavigationPage
   {
     public delegate AsyncFlow<bool> ConnectionDelegate(LazyToolInfo tool);
 

@@ -9,6 +9,7 @@ using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Extensions.Async;
 using VALLATIA.Portable.Log;
 using VALLATIA.Portable.Model;
+using VALLATIA.Portable.Serial.Connections;
 using VALLATIA.Portable.Model.Tool;
 using VALLATIA.Portable.View.Controls;
 using VALLATIA.Portable.View.Pages;
