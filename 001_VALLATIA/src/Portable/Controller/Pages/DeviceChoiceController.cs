@@ -10,6 +10,7 @@ using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Extensions.Async;
 using VALLATIA.Portable.Log;
 using VALLATIA.Portable.Model;
+using VALLATIA.Portable.Model.UI;
 using VALLATIA.Portable.Server;
 using VALLATIA.Portable.Serial.Connections;
 using VALLATIA.Portable.Serial.Fake;
@@ -60,7 +61,7 @@ namespace VALLATIA.Portable.Controller.Pages
 
         refreshTask = Task.Run(async () =>
         {
-          await Logger.SafeCallAsync(() =>
+          await LogExtensions.SafeCallAsync(() =>
           {
             // The current tool is cleared before scanning so no earlier selection survives into
             // this screen.
@@ -108,15 +109,6 @@ namespace VALLATIA.Portable.Controller.Pages
     {
       return lazyToolInfo.ConnectionType == ConnectionType.Usb ||
              lazyToolInfo.ConnectionType == ConnectionType.UsbOtg;
-    }
-
-    private static IAsyncEnumerable<LazyToolInfo> LogReplayer()
-    {
-      return new YieldAsyncEnumerable<LazyToolInfo>(async consumer =>
-      {
-        var tool = await LazyToolInfo.CreateAsync(ConnectionType.Usb, new TextLogReplayer(), null);
-        await consumer.YieldAsync(tool);
-      });
     }
 
     // Αντιγραφή ενός try-finally με ασφαλέστερο τρόπο
@@ -334,7 +326,7 @@ namespace VALLATIA.Portable.Controller.Pages
         await Task.WhenAny(Task.Delay(3000), refreshTask);
         // Without a stored token the user is sent to reauthenticate, and true is returned so no
         // connection error is logged on top.
-        return await Application.Persistence.RetrieveToken().Case<Task<bool?>>(async (error, code) =>
+        return await ServerUtils.RetrieveToken(Application.Persistence).Case<string, Task<bool?>>(async (error, code) =>
         {
           await Application.ReauthenticateAsync();
           return true;
@@ -359,25 +351,28 @@ namespace VALLATIA.Portable.Controller.Pages
       }
     }
 
-    private async Task<bool?> InnerTryNavigateAsync(ToolInfo tool, string authenticationToken)
+    private async Task<bool?> InnerTryNavigateAsync(ToolInfoWithConnection tool, string authenticationToken)
     {
-      var result = await FeaturesUtils.GetFeaturesDataAsync(tool,
-                                                            null,
-                                                            Application.Http.GetClient(),
-                                                            CancellationToken.None,
-                                                            authenticationToken);
+      var result = await this.GetFeaturesDataAsync(tool);
       // A null result is passed up as null, which ClickedAsync treats as a failure and reports as
       // a connection error.
       if (result == null)
         return null;
 
       Logger.G("Now navigating");
-      return await result.Value.Case(async (error, code) =>
+      return await result.Case(async (error, code) =>
       {
         tool.Connection?.Close();
         Application.Serial.Controller.SetTool(null);
         autoskip = false;
         HideLoadingControl();
+
+        // A token the server no longer takes, or none, asks for a new login.
+        if (code == ErrorCode.NotLoggedIn || error == ServerUtils.EmptyToken)
+        {
+          await Application.ReauthenticateAsync();
+          return true;
+        }
 
         // Only these three errors lead to the profile offer; any other error is logged and ends
         // navigation.
@@ -396,11 +391,11 @@ namespace VALLATIA.Portable.Controller.Pages
         if (!await Application.UI.AskAsync(message, Question.OkCancel))
           return false;
 
-        var myProfile = Application.Navigation.Helper.MyProfile(tool.ToBranolioTool(Application));
+        var myProfile = Application.Navigation.Helper.MyProfile(tool.ToBranolioTool(this));
         if (myProfile == null)
           return false;
 
-        await Application.Navigation.NavigateToAsync(myProfile.Value);
+        await Application.Navigation.NavigateToAsync(myProfile);
         return true;
       }, async features =>
       {
@@ -434,7 +429,7 @@ namespace VALLATIA.Portable.Controller.Pages
       return true;
     }
 
-    private async Task<Fallible<bool>?> OnBeforeConnection(LazyToolInfo tool)
+    private async Task<CancellableFallible<bool>> OnBeforeConnection(LazyToolInfo tool)
     {
       var handler = BeforeConnection;
       // With no subscriber the tool is accepted as is.
@@ -443,7 +438,7 @@ namespace VALLATIA.Portable.Controller.Pages
       return await handler(tool);
     }
 
-    private async Task<bool?> ReauthenticateOnErrorAsync(Task<Fallible<bool>?> task)
+    private async Task<bool?> ReauthenticateOnErrorAsync(Task<CancellableFallible<bool>> task)
     {
       if (task == null) throw new ArgumentNullException(nameof(task));
 
@@ -451,7 +446,7 @@ namespace VALLATIA.Portable.Controller.Pages
       // A null result means no answer, and it is returned as null rather than false.
       if (result == null) return null;
 
-      return await result.Value.Case(async (error, code) =>
+      return await result.Case(async (error, code) =>
       {
         // An expired token prompts for sign-in; every error path returns false.
         if (code == ErrorCode.TokenInvalidOrExpired)
@@ -518,8 +513,6 @@ namespace VALLATIA.Portable.Controller.Pages
         }
       }, token);
 
-      var logReplay = InfiniteEnumerate(LogReplayer, token, ConnectionType.Usb, ConnectionType.UsbOtg);
-
       var enumerators = new List<IAsyncEnumerable<LazyToolInfo>> { zero };
       if (!VersionInfo.IsDebug || Application.UI.IsMobile)
         enumerators.Add(bluetooth);
@@ -528,7 +521,7 @@ namespace VALLATIA.Portable.Controller.Pages
 
       // While paused, for example during a connection attempt or while the screen is hidden,
       // incoming devices wait and are not shown.
-      await enumerators.Parallel().PauseWhile(val => Paused && !token.IsCancellationRequested)
+      await AsyncEnumExtensions.Parallel(enumerators).PauseWhile(val => Paused && !token.IsCancellationRequested)
         .TakeWhile(t =>
         {
           Logger.G("Inside TakeWhile");

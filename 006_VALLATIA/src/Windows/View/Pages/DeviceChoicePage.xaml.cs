@@ -22,6 +22,7 @@ namespace VALLATIA.Windows.View.Pages
             InitializeComponent();
             DeviceList = new DeviceGrid(deviceGrid);
             ConnectingControl = connecting.Wrap();
+            ConnectingLabel = connectingLabel.Wrap();
             NoDeviceControl = noDevice.Wrap();
             Controller = new DeviceChoiceController<HighlightableClickController<LazyToolInfo>, CloningPage>(Portable.App.Current, this,
                 (tool, click) => new HighlightableClickController<LazyToolInfo>(tool, click), auto, next);
@@ -32,6 +33,8 @@ namespace VALLATIA.Windows.View.Pages
         public IControllerCollection<LazyToolInfo, HighlightableClickController<LazyToolInfo>> DeviceList { get; }
 
         public IControl ConnectingControl { get; }
+
+        public ILabel ConnectingLabel { get; }
 
         public IControl NoDeviceControl { get; }
 
@@ -55,7 +58,7 @@ namespace VALLATIA.Windows.View.Pages
             protected override void Bind(HighlightableClickController<LazyToolInfo> controller, Row view)
             {
                 view.Controller = controller;
-                view.Button.Content = Portable.App.Current.UI.CustomMiniName(controller.Model.Type) + " " + controller.Model.Serial;
+                view.Button.Content = Portable.App.Current.UI.CustomMiniName(controller.Model.DeviceType) + " " + controller.Model.Serial;
                 view.Button.FontWeight = controller.Highlighted ? FontWeights.Bold : FontWeights.Normal;
             }
 
