@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Text;
@@ -41,16 +42,21 @@ namespace VALLATIA.PC {
 		#region Methods
 
 		/// <summary>
-		/// The length is passed in as the buffer capacity; any non-zero result yields an empty
-		/// string.
+		/// The length is passed in as the buffer capacity; any non-zero result, or a system
+		/// without urlmon, yields an empty string.
 		/// </summary>
 		public static string GetUserAgent() {
 			uint length = 1024u;
 
 			var buffer = new StringBuilder((int)length);
 
-			if (ObtainUserAgentString(0, buffer, ref length) != 0)
+			try {
+				if (ObtainUserAgentString(0, buffer, ref length) != 0)
+					return string.Empty;
+			}
+			catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException) {
 				return string.Empty;
+			}
 
 			return buffer.ToString();
 		}

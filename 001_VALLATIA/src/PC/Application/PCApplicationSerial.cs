@@ -1,25 +1,53 @@
+using System.Linq;
 using System.Threading;
-using VALLATIA.Portable.Application;
+using System.Threading.Tasks;
+using InTheHand.Net.Bluetooth;
+using VALLATIA.Portable.Application.Interfaces;
+using VALLATIA.Portable.Application.ServerUtils;
+using VALLATIA.Portable.Controller;
 using VALLATIA.Portable.Extensions.Async;
 using VALLATIA.Portable.Model;
-using VALLATIA.SerialDomains.App;
+using VALLATIA.Portable.Model.Tool;
+using SerialDomain = VALLATIA.PC.SerialDomains.App.Controller;
 
 namespace VALLATIA.PC.Application
 {
     /// <summary>
 	/// Concrete class for IApplicationSerial
 	/// </summary>
-	public sealed class PCApplicationSerial : IApplicationSerial
+	public sealed class PCApplicationSerial<TN> : IApplicationSerial where TN : class
 	{
         /// <summary>
-        /// Private constructor so the shared instance below is the only one.
+        /// The serial controller is made here, over this serial layer.
         /// </summary>
-        private PCApplicationSerial()
+        public PCApplicationSerial(IApplicationNavigation<TN> navigation, IApplicationUI ui)
         {
-            
+            Controller = new SerialController<TN>(navigation, this, ui);
         }
-	    public static readonly IApplicationSerial Instance = new PCApplicationSerial();
+
         #region Implementation of IApplicationSerial
+
+        public SerialController Controller { get; }
+
+        IServerUtilsApplicationSerialController IServerUtilsApplicationSerial.Controller => Controller;
+
+        /// <summary>
+        /// Off when the PC has no Bluetooth radio.
+        /// </summary>
+        public bool BluetoothDisabled => !BluetoothRadio.AllRadios.Any();
+
+        public IAsyncEnumerable<LazyToolInfo> EnumerateBluetoothConnected(CancellationToken? token)
+        {
+            return Enumerator.Bluetooth.Enumerate(token);
+        }
+
+        /// <summary>
+        /// Null when the device's name names no tool.
+        /// </summary>
+        public Task<LazyToolInfo> GetBluetoothByAddress(BluetoothAddress address)
+        {
+            return Task.Run(() => Enumerator.Bluetooth.GetBluetoothByAddress(address));
+        }
 
 	    /// <summary>
 	    /// This platform always reports USB support.
@@ -52,7 +80,7 @@ namespace VALLATIA.PC.Application
 	    /// </summary>
 	    public void ResetSerialSubsystem()
 	    {
-	        Controller.RegenSerialDomain();
+	        SerialDomain.RegenSerialDomain();
 	    }
 
 	    #endregion

@@ -57,7 +57,7 @@ namespace VALLATIA.PC.Log {
 			private get; set;
 		}
 
-		private static string FilenameLight { get; }
+		private static string FilenameLight { get; set; }
 
 		private static bool LogToFileLight { get; }
 
@@ -281,8 +281,11 @@ namespace VALLATIA.PC.Log {
 			var writer = new StreamWriter(File.Open(Path.Combine(logPath, filename), FileMode.Create, FileAccess.Write, FileShare.Read));
 			if (full)
 				LogFileFull = writer;
-			else
+			else {
 				LogFileLight = writer;
+				// The light log is read back from the file opened, whatever folder and second.
+				FilenameLight = Path.Combine(logPath, filename);
+			}
 		}
 
 		#endregion

@@ -125,7 +125,7 @@ namespace VALLATIA.PC.Enumerator
          DeviceType deviceType = default(DeviceType);
          // Devices whose name does not yield a device type and serial are not tools and are
          // skipped as null.
-         if (!Portable.Bluetooth.TryGetDeviceType(name, ref deviceType))
+         if (!Portable.Bluetooth.TryGetDeviceType(name, out deviceType))
          {
             return null;
          }

@@ -123,17 +123,14 @@ namespace VALLATIA.PC.Enumerator
 
             try
             {
-                // The existence check uses only the entry's Name, which resolves against the
-                // current directory, while the file path below uses the entry's full string form.
-                if (!Directory.Exists(unit.Name))
+                if (!Directory.Exists(unit.FullName))
                 {
                     Logger.D($"{unit} does not exist");
                     return null;
                 }
 
-                // The file name is appended directly, so the unit's path must already end with a
-                // separator, such as "E:\", to give "E:\ULTEGRA.ID".
-                String targetPath = $@"{unit}{UltegraIdName}";
+                // A drive root ("E:\") or a folder both give the file inside it.
+                String targetPath = Path.Combine(unit.FullName, UltegraIdName);
 
                 if (!File.Exists(targetPath))
                 {

@@ -1,6 +1,7 @@
 using System;
 using VALLATIA.Portable.ADT.Fallible;
 using VALLATIA.Portable.Extensions;
+using VALLATIA.Portable.Log;
 
 namespace VALLATIA.PC.SerialDomains.Cross
 {
