@@ -18,6 +18,11 @@ namespace VALLATIA.Portable.Extensions
         /// </summary>
         public static IEnumerable<T> Cons<T>(T head, IEnumerable<T> tail) => head.Singleton().Concat(tail);
 
+        /// <summary>
+        /// The arrays joined, in order, into one.
+        /// </summary>
+        public static T[] Concat<T>(this IEnumerable<T[]> arrays) => arrays.SelectMany(array => array).ToArray();
+
         public static IEnumerable<T> Singleton<T>(this T value)
         {
             yield return value;

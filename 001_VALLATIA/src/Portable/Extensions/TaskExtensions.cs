@@ -29,7 +29,7 @@ namespace VALLATIA.Portable.Extensions
             return value;
         }
 
-        public static AsyncFlow<T> RetryingUntilFlow<T>(Func<AsyncFlow<T>> condition, CancellationToken token, Func<Fallible<T>?, bool> test)
+        public static AsyncFlow<T> RetryingUntilFlow<T>(Func<AsyncFlow<T>> condition, CancellationToken token, Func<CancellableFallible<T>, bool> test)
         {
             // This cast only works if the Task can be converted to AsyncFlow<T>.
             return (AsyncFlow<T>)RetryingUntilAsync(async () => await condition(), token, test);
@@ -42,7 +42,7 @@ namespace VALLATIA.Portable.Extensions
         /// Runs condition until test accepts the result, waiting 200 ms between tries; only
         /// cancellation ends it otherwise.
         /// </summary>
-        private static async Task<Fallible<T>?> RetryingUntilAsync<T>(Func<Task<Fallible<T>?>> condition, CancellationToken token, Func<Fallible<T>?, bool> test)
+        private static async Task<CancellableFallible<T>> RetryingUntilAsync<T>(Func<Task<CancellableFallible<T>>> condition, CancellationToken token, Func<CancellableFallible<T>, bool> test)
         {
             while (true)
             {

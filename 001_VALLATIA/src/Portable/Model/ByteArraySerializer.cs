@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Extensions;
+using VALLATIA.Portable.Model.Tool;
 using Newtonsoft.Json;
 
 namespace VALLATIA.Portable.Model

@@ -55,6 +55,11 @@ namespace VALLATIA.Portable.ADT.Fallible
 
         public Fallible<TOut> Select<TOut>(Func<T, TOut> selector) => Fmap(selector);
 
+        /// <summary>
+        /// A selector that may fail itself: its failure ends the chain.
+        /// </summary>
+        public Fallible<TOut> Select<TOut>(Func<T, Fallible<TOut>> selector) => IsSuccess ? selector(value) : new Fallible<TOut>(Error, Code);
+
         public Fallible<TOut> SelectMany<TMid, TOut>(Func<T, Fallible<TMid>> inner, Func<T, TMid, TOut> outer)
         {
             if (!IsSuccess)

@@ -31,7 +31,23 @@ namespace VALLATIA.Portable.View.Reactive
             });
         }
 
+        /// <summary>
+        /// The latest values of four sources as one tuple, once each has produced one.
+        /// </summary>
+        public static IObservable<(TFirst, TSecond, TThird, TFourth)> CombineLatest<TFirst, TSecond, TThird, TFourth>(this IObservable<TFirst> first, IObservable<TSecond> second, IObservable<TThird> third, IObservable<TFourth> fourth)
+        {
+            return first.CombineLatest(second, third, (l, m, r) => (l, m, r)).CombineLatest(fourth, (t, f) => (t.Item1, t.Item2, t.Item3, f));
+        }
+
         #endregion
+
+        /// <summary>
+        /// Follows the source that the latest value of the first one selects.
+        /// </summary>
+        public static IObservable<TOut> SelectMany<T1, T2, TOut>(this IObservable<T1> first, Func<T1, IObservable<T2>> inner, Func<T1, T2, TOut> outer)
+        {
+            return Observable.Create((IObserver<TOut> observer) => new SelectManySubscription<T1, T2, TOut>(observer, first, inner, outer));
+        }
 
         #region Awaitable
 
@@ -162,6 +178,11 @@ namespace VALLATIA.Portable.View.Reactive
         public static IDisposable Link<TLeft, TMid, TRight>(this IObservable<(TLeft left, TMid mid, TRight right)> observable, Action<TLeft, TMid, TRight> action)
         {
             return observable.Subscribe(new SimpleObserver<(TLeft, TMid, TRight)>(t => action(t.Item1, t.Item2, t.Item3)));
+        }
+
+        public static IDisposable Link<T1, T2, T3, T4>(this IObservable<(T1, T2, T3, T4)> observable, Action<T1, T2, T3, T4> action)
+        {
+            return observable.Subscribe(new SimpleObserver<(T1, T2, T3, T4)>(t => action(t.Item1, t.Item2, t.Item3, t.Item4)));
         }
 
         public static IDisposable Link<T>(this IObservable<T> observable, IProperty<T> property)
