@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using VALLATIA.Portable.ADT.Fallible;
 using VALLATIA.Portable.Extensions.Async;
@@ -10,8 +11,9 @@ namespace VALLATIA.Portable.Model
     /// <summary>
     /// A tool an enumerator found. Its connection is made, and its identity (PT → HT for the
     /// model and version, PC → HC for the serial and hardware id) asked, only when first needed.
+    /// Two finds of one tool (same model and serial) are equal.
     /// </summary>
-    public sealed class LazyToolInfo
+    public sealed class LazyToolInfo : IEquatable<LazyToolInfo>
     {
         private readonly LazyAsync<CancellableFallible<HT>> type;
         private readonly LazyAsync<CancellableFallible<HC>> code;
@@ -112,6 +114,12 @@ namespace VALLATIA.Portable.Model
         }
 
         public override string ToString() => $"{DeviceType} {Serial} ({ConnectionType})";
+
+        public bool Equals(LazyToolInfo other) => other != null && DeviceType.Equals(other.DeviceType) && Serial == other.Serial;
+
+        public override bool Equals(object obj) => Equals(obj as LazyToolInfo);
+
+        public override int GetHashCode() => DeviceType.GetHashCode() ^ (Serial?.GetHashCode() ?? 0);
 
         private static LazyAsync<CancellableFallible<T>> Ask<T>(LazyAsync<CancellableFallible<IConnection>> connection, IRoundtripMessage<T> message)
             where T : class, IMessage =>
