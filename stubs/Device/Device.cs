@@ -45,8 +45,11 @@ namespace VALLATIA.Stubs.Device
                 Option("serial", "12345678901"), Option("hwid", "0A1B2C3D"), Option("version", "10.3"),
                 (BatteryState)Enum.Parse(typeof(BatteryState), Option("battery", "Full")));
             var threads = new List<Thread>();
+            // The pty gets one stream each way: Mono's FileStream writes the bytes it read ahead back
+            // out when a write follows a read on a stream that cannot seek.
             if (options.TryGetValue("pty", out var pty))
-                threads.Add(Start(() => tool.Serve(new FileStream(pty, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1))));
+                threads.Add(Start(() => tool.Serve(new FileStream(pty, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 1),
+                    new FileStream(pty, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 1))));
             if (options.TryGetValue("tcp", out var port))
             {
                 var listener = new TcpListener(IPAddress.Loopback, int.Parse(port, CultureInfo.InvariantCulture));
@@ -59,7 +62,7 @@ namespace VALLATIA.Stubs.Device
                         Start(() =>
                         {
                             using (client)
-                                tool.Serve(client.GetStream());
+                                tool.Serve(client.GetStream(), client.GetStream());
                         });
                     }
                 }));
@@ -107,13 +110,13 @@ namespace VALLATIA.Stubs.Device
         /// <summary>
         /// Reads frames up to each ETX and writes one reply to each, until the stream ends.
         /// </summary>
-        public void Serve(Stream stream)
+        public void Serve(Stream input, Stream output)
         {
             var frame = new List<byte>();
             var one = new byte[1];
             try
             {
-                while (stream.Read(one, 0, 1) == 1)
+                while (input.Read(one, 0, 1) == 1)
                 {
                     if (frame.Count == 0 && one[0] != Message.STX)
                         continue;
@@ -124,8 +127,8 @@ namespace VALLATIA.Stubs.Device
                     lock (gate)
                         reply = Answer(frame.ToArray()).RawEscaped.ToArray();
                     frame.Clear();
-                    stream.Write(reply, 0, reply.Length);
-                    stream.Flush();
+                    output.Write(reply, 0, reply.Length);
+                    output.Flush();
                 }
             }
             catch (IOException e)

@@ -62,7 +62,9 @@ namespace VALLATIA.PC.SerialDomains.App
                 // unload fails; failures are only logged so a fresh domain is always created.
                 try
                 {
-                    (Backend as Success<VALLATIA.PC.SerialDomains.Serial.Controller>)?.Value?.ClosePorts();
+                    // Not through "?.": its plain call skips Mono's proxy and runs in this domain.
+                    if (Backend is Success<VALLATIA.PC.SerialDomains.Serial.Controller> backend)
+                        backend.Value.ClosePorts();
                 }
                 catch (Exception e)
                 {

@@ -235,7 +235,7 @@ namespace VALLATIA.PC.SerialDomains.Serial
                 // Every IOException maps to the same code; only the one with this HRESULT is
                 // logged.
                 if (exception.HResult == unchecked((int) 0x80131620)) Logger.E(exception);
-                return ErrorCode.CannotCloseDevice;
+                return ErrorCode.CannotOpenDevice;
             }
             catch (InvalidOperationException exception)
             {
