@@ -38,9 +38,9 @@ namespace VALLATIA.Portable
         public static Regex WebViewAcceptUriRE => new Regex(Get("VALLATIA_WEBVIEW_ACCEPT", "^(about:|data:)"));
 
         /// <summary>
-        /// The asset path of the font the web view pages are given.
+        /// The asset path of the font the web view pages are given (VALLATIA_FONT); none when unset.
         /// </summary>
-        public static string mCustomFontTrueType => Get("VALLATIA_FONT", "fonts/custom.ttf");
+        public static string mCustomFontTrueType => Get("VALLATIA_FONT", null);
 
         private static string Get(string key, string otherwise)
         {

@@ -216,6 +216,16 @@ namespace VALLATIA.Droid
 			public const int whoamiComboBox = 2131230869;
 			public const int whoamiLabel = 2131230870;
 			public const int WriteLabel = 2131230871;
+			public const int accept = 2131230872;
+			public const int content_frame = 2131230873;
+			public const int eeprom_initial = 2131230874;
+			public const int login = 2131230875;
+			public const int menu_frame = 2131230876;
+			public const int register = 2131230877;
+			public const int search = 2131230878;
+			public const int send = 2131230879;
+			public const int update = 2131230880;
+			public const int upload = 2131230881;
 			
 			static Id()
 			{
@@ -252,6 +262,10 @@ namespace VALLATIA.Droid
 			public const int profile_dropdown = 2131427347;
 			public const int settings = 2131427348;
 			public const int spinnerlayout = 2131427349;
+			public const int diagnostics = 2131427350;
+			public const int eeprom = 2131427351;
+			public const int login = 2131427352;
+			public const int main = 2131427353;
 			
 			static Layout()
 			{
@@ -302,6 +316,16 @@ namespace VALLATIA.Droid
 			public const int not_a_MyTORLAVAN_member_yet_please_register_here = 2131689474;
 			public const int not_a_MyTORLAVAN_member_yet_please_register_here_HINT = 2131689475;
 			public const int register_here = 2131689476;
+			public const int abort = 2131689477;
+			public const int cancel = 2131689478;
+			public const int no = 2131689479;
+			public const int ok = 2131689480;
+			public const int retry = 2131689481;
+			public const int title_diagnostics = 2131689482;
+			public const int title_eeprom = 2131689483;
+			public const int title_main = 2131689484;
+			public const int title_write = 2131689485;
+			public const int yes = 2131689486;
 			
 			static String()
 			{

@@ -47,6 +47,8 @@ namespace Android.Content
 		public virtual Resources.Theme Theme => Resources.App.AppTheme;
 		public virtual Context ApplicationContext => Application.Context;
 		public virtual string PackageName => ResourceTable.Package;
+		/// <summary>The app's private files: the folder "files" beside the app's assembly, kept between runs.</summary>
+		public virtual Java.IO.File FilesDir => new Java.IO.File(Directory.CreateDirectory(System.IO.Path.Combine(ResourceTable.AppDir, "files")).FullName);
 		public string GetString(int resId) => Resources.GetString(resId);
 		public int GetColor(int id) => Resources.GetColor(id);
 
@@ -252,6 +254,11 @@ namespace Android.Content.Res
 					foreach (var e in XDocument.Load(file).Root.Elements())
 						values[e.Name.LocalName + "/" + (string)e.Attribute("name")] = e.Value.Replace("\\'", "'").Replace("\\\"", "\"").Replace("\\n", "\n");
 			}
+		}
+
+		internal static string AppDir
+		{
+			get { Load(); return Dir; }
 		}
 
 		static Exception NotFound(object what) => new Java.Lang.Exception("Resources$NotFoundException: " + what);

@@ -45,6 +45,15 @@ namespace Java.Net
 	public class ConnectException : Java.Lang.Exception { }
 }
 
+namespace Java.IO
+{
+	public class File : Java.Lang.Object
+	{
+		public File(string path) { AbsolutePath = path; }
+		public string AbsolutePath { get; }
+	}
+}
+
 namespace Java.Util
 {
 	public interface IEventListener : Android.Runtime.IJavaObject { }

@@ -140,4 +140,10 @@ namespace VALLATIA.Droid.Pages
         protected override String Url => "precoding/tree";
         public override String Title => Loc.Precoding_Menu;
     }
+
+    public sealed class SupportChatFragment : MyWebViewFragment
+    {
+        protected override String Url => "support/chat";
+        public override String Title => Activity.GetString(Resource.String.contact_us);
+    }
 }

@@ -11,7 +11,7 @@ using VALLATIA.DroidLibrary.Fragments;
 using VALLATIA.DroidLibrary.Controls.My;
 using VALLATIA.Portable;
 using VALLATIA.Portable.Extensions;
-using static VALLATIA.Portable.App;
+using static VALLATIA.Droid.App;
 using static VALLATIA.Portable.ServerSettings;
 using VALLATIA.Portable.Properties;
 using VALLATIA.Portable.View.Old;

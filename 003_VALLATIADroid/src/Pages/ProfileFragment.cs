@@ -120,15 +120,20 @@ namespace VALLATIA.Droid.Pages
                 switch (item.ItemId)
                 {
                     case Resource.Id.edit:
+                    case Resource.Id.menuproducts_item:
                         this.Edit?.Invoke(this, EventArgs.Empty);
                         break;
                     case Resource.Id.cancel:
+                    case Resource.Id.menumapcancel_item:
                         this.Cancel?.Invoke(this, EventArgs.Empty);
                         break;
                     case Resource.Id.registerUser:
+                    case Resource.Id.menuView_item:
                         this.Register?.Invoke(this, EventArgs.Empty);
                         break;
                     case Resource.Id.save:
+                    case Resource.Id.menusearch_item:
+                    case Resource.Id.submitRight:
                         this.Save?.Invoke(this, EventArgs.Empty);
                         break;
                     case Resource.Id.next:
