@@ -1,13 +1,17 @@
 using System;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.OS;
+using Android.Views;
+using Android.Widget;
 using VALLATIA.Droid.Controller;
 using VALLATIA.Droid.Controls;
 using VALLATIA.Droid.Serial;
 using VALLATIA.DroidLibrary;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Extensions;
+using VALLATIA.Portable.Log;
 using VALLATIA.Portable.View.Pages;
 using VALLATIA.Portable.View.Reactive;
 
@@ -15,8 +19,8 @@ namespace VALLATIA.Droid
 {
     /// <summary>
     /// The app's start: it makes the application, the side menu, the tool manager and the bound
-    /// OBD service, then shows the first page. The back key is the page's, else goes to the page
-    /// before.
+    /// OBD service, then shows the first page. The errors the log gives a code are shown to the
+    /// user. The back key is the page's, else goes to the page before.
     /// </summary>
     [Activity(Label = "VALLATIA", MainLauncher = true, LaunchMode = LaunchMode.SingleTask)]
     public sealed class MainActivity : AndroidMainActivity<MainActivity, CloningPage>
@@ -31,6 +35,8 @@ namespace VALLATIA.Droid
             SetContentView(Resource.Layout.main);
             var app = new App<MainActivity>(this);
             App.Start(app);
+            Logger.Logging += OnLogging;
+            Logger.UserLogging += OnUserLogging;
 
             var menu = new MenuFragment();
             FragmentManager.BeginTransaction().Replace(Resource.Id.menu_frame, menu).Commit();
@@ -48,10 +54,29 @@ namespace VALLATIA.Droid
 
         protected override void OnDestroy()
         {
+            Logger.Logging -= OnLogging;
+            Logger.UserLogging -= OnUserLogging;
             menuLink?.Dispose();
             toolManager?.OnDestroy();
             UnbindService(obdServiceConnection);
             base.OnDestroy();
+        }
+
+        /// <summary>
+        /// The settings are an item of the action bar.
+        /// </summary>
+        public override bool OnCreateOptionsMenu(IMenu menu)
+        {
+            MenuInflater.Inflate(Resource.Menu.main, menu);
+            return true;
+        }
+
+        public override bool OnOptionsItemSelected(IMenuItem item)
+        {
+            if (item.ItemId != Resource.Id.settings)
+                return false;
+            App.Current.Navigation.NavigateToAsync(new CloningPage.Settings());
+            return true;
         }
 
         public override async void OnBackPressed()
@@ -69,8 +94,20 @@ namespace VALLATIA.Droid
             }
             catch (Exception exception)
             {
-                await Portable.Log.Logger.E(exception);
+                await Logger.E(exception);
             }
+        }
+
+        private void OnLogging(object sender, LogEventArgs e)
+        {
+            if (e.ErrorCode.HasValue)
+                RunOnUiThread(() => Toast.MakeText(this, e.Message ?? e.ErrorCode.ToString(), ToastLength.Long).Show());
+        }
+
+        private Task OnUserLogging(object sender, LogEventArgs e)
+        {
+            OnLogging(sender, e);
+            return Task.CompletedTask;
         }
     }
 }

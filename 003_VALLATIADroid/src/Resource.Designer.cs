@@ -226,6 +226,7 @@ namespace VALLATIA.Droid
 			public const int send = 2131230879;
 			public const int update = 2131230880;
 			public const int upload = 2131230881;
+			public const int settings = 2131230882;
 			
 			static Id()
 			{
@@ -282,6 +283,7 @@ namespace VALLATIA.Droid
 			// aapt resource values: 0x7f0c0000 upward
 			public const int my_web_app = 2131492864;
 			public const int profile = 2131492865;
+			public const int main = 2131492866;
 			
 			static Menu()
 			{

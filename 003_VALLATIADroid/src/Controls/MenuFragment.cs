@@ -8,6 +8,7 @@ using VALLATIA.DroidLibrary.Controls.My;
 using VALLATIA.Portable;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Controller.Controls;
+using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Model.UI;
 using VALLATIA.Portable.View.Controls;
 
@@ -102,6 +103,11 @@ namespace VALLATIA.Droid.Controls
                 , precodingTreeLabel
                 , obdLabel: obdLabel
             );
+            // The helper's menu pages leave these pages out: their labels open them here.
+            foreach (var (label, page) in new (MyTextView<AltTextView>, CloningPage)[] {
+                (precodingChoiceLabel, new CloningPage.PrecodingChoice(false)), (precodingTreeLabel, new CloningPage.PrecodingTree()),
+                (precodingMavikLabel, new CloningPage.PrecodingMavik()), (marketLabel, new CloningPage.Market()), (obdLabel, new CloningPage.OBD()) })
+                label.Click += LogExtensions.SafeWrapAsync(() => App.Current.Navigation.NavigateToAsync(page));
 
             return view;
         }
