@@ -1,14 +1,14 @@
 using VALLATIA.Portable.ADT.Fallible;
 using VALLATIA.Portable.ADT;
 
-namespace VALLATIA.Portable.Messages
+namespace VALLATIA.Portable.Model.Message
 {
   /// <summary>
   /// A protocol message, held both as raw bytes with escaping and without it.
   /// </summary>
   public interface IMessage
   {
-    byte[] RawEscaped { get; }
+    EscapedData RawEscaped { get; }
 
     byte[] RawUnescaped { get; }
 
@@ -23,6 +23,20 @@ namespace VALLATIA.Portable.Messages
   /// </summary>
   public interface IResultMessage : IMessage
   {
-    Fallible<Unit> Result { get; }
+    CancellableFallible<Unit> Result { get; }
+  }
+
+  /// <summary>
+  /// A request answered by a message of type T.
+  /// </summary>
+  public interface IRoundtripMessage<out T> : IMessage
+  {
+  }
+
+  /// <summary>
+  /// A request answered by a message of type TL or of type TR.
+  /// </summary>
+  public interface IRoundtripMessage<out TL, out TR> : IMessage
+  {
   }
 }
