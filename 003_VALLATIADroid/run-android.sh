@@ -14,7 +14,8 @@ until grep -q "listening on" "$state/server.log"; do sleep 0.1; done
 VALLATIA_SERVER_URI=$(sed -n 's|listening on \(.*\)/$|\1|p' "$state/server.log")
 export VALLATIA_SERVER_URI
 if [ "$1" = "--device" ]; then
-  pty=$("$root/stubs/Device/start.sh" "$state/device")
+  "$root/stubs/Device/start.sh" "$state/device" > "$state/pty"
+  pty=$(cat "$state/pty")
   export LD_PRELOAD="$state/device/ptyshim.so"
   echo "tool stand-in: usb attach $pty 65535 2" >&2
 fi

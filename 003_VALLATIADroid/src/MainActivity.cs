@@ -10,7 +10,6 @@ using VALLATIA.Droid.Controls;
 using VALLATIA.Droid.Serial;
 using VALLATIA.DroidLibrary;
 using VALLATIA.Portable.Application;
-using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Log;
 using VALLATIA.Portable.View.Pages;
 using VALLATIA.Portable.View.Reactive;
@@ -22,7 +21,7 @@ namespace VALLATIA.Droid
     /// OBD service, then shows the first page. The errors the log gives a code are shown to the
     /// user. The back key is the page's, else goes to the page before.
     /// </summary>
-    [Activity(Label = "VALLATIA", MainLauncher = true, LaunchMode = LaunchMode.SingleTask)]
+    [Activity(Label = "VALLATIA", MainLauncher = true)]
     public sealed class MainActivity : AndroidMainActivity<MainActivity, CloningPage>
     {
         private readonly OBDServiceConnection obdServiceConnection = new OBDServiceConnection();

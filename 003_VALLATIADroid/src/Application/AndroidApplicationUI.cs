@@ -9,7 +9,6 @@ using VALLATIA.DroidLibrary;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Application.Interfaces;
 using VALLATIA.Portable.Model;
-using VALLATIA.Portable.Model.Tool;
 using VALLATIA.Portable.Model.UI;
 using VALLATIA.Portable.View.Controller;
 using VALLATIA.Portable.View.Reactive;

@@ -74,7 +74,7 @@ namespace VALLATIA.Droid.Controls
                         return diagnosticsLabel;
                     if (page is CloningPage.EmailLogin)
                         return logoutLabel;
-                    if (page is CloningPage.Login || page is CloningPage.Registration || page is CloningPage.Settings || page is CloningPage.ActionChoice || page is CloningPage.Eeprom)
+                    if (page is CloningPage.Login || page is CloningPage.Registration || page is CloningPage.Settings || page is CloningPage.ActionChoice || page is CloningPage.Eeprom || page is CloningPage.SupportChat)
                         return null;
                     if (page is CloningPage.Main)
                         return mainLabel;
