@@ -227,6 +227,10 @@ namespace VALLATIA.Droid
 			public const int update = 2131230880;
 			public const int upload = 2131230881;
 			public const int settings = 2131230882;
+			public const int bluetooth_message = 2131230883;
+			public const int connecting = 2131230884;
+			public const int device_list = 2131230885;
+			public const int no_device = 2131230886;
 			
 			static Id()
 			{
@@ -267,6 +271,8 @@ namespace VALLATIA.Droid
 			public const int eeprom = 2131427351;
 			public const int login = 2131427352;
 			public const int main = 2131427353;
+			public const int device_choice = 2131427354;
+			public const int device_row = 2131427355;
 			
 			static Layout()
 			{
@@ -328,6 +334,7 @@ namespace VALLATIA.Droid
 			public const int title_main = 2131689484;
 			public const int title_write = 2131689485;
 			public const int yes = 2131689486;
+			public const int title_device_choice = 2131689487;
 			
 			static String()
 			{

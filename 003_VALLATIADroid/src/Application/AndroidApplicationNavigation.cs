@@ -37,6 +37,7 @@ namespace VALLATIA.Droid.Application
             switch (page)
             {
                 case CloningPage.ActionChoice _: return new ActionChoiceFragment(null);
+                case CloningPage.DeviceChoice choice: return new DeviceChoiceFragment(choice.Auto, choice.Next);
                 case CloningPage.Diagnostics _: return new DiagnosticsFragment();
                 case CloningPage.Eeprom _: return new EepromFragment();
                 case CloningPage.EmailLogin _: return new EmailLoginFragment();
