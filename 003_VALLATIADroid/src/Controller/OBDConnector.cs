@@ -144,6 +144,9 @@ namespace VALLATIA.Droid.Controller
 			// other.
 			var cts = new CancellationTokenSource();
 
+			// The scan's time limit is for its probes: the relay waits for the server as long as it takes.
+			client.ReceiveTimeout = 0;
+
 			// Threads
 			new Thread(() => ConnectionThread(
 				rawRead: (buffer, offset, count) => device.Connection?.RawRead(buffer, offset, count),
@@ -185,13 +188,17 @@ namespace VALLATIA.Droid.Controller
 				}
 				catch (System.Exception e)
 				{
+					// A detach, or the connector's stop, closes the link under a blocked read: that
+					// ends this device's threads, not the connector.
+					if (IsCancellationRequested || !AndroidSerialController.OBDDevices.Contains(device)) return;
+
 					Logger.E(e);
 
 					cts.Cancel();
 
 					FatalError?.Invoke(this, System.EventArgs.Empty);
 
-					// Any fatal copy error stops the whole connector, not only this device's link.
+					// Any other copy error stops the whole connector, not only this device's link.
 					Stop();
 				}
 				finally

@@ -21,11 +21,11 @@ namespace VALLATIA.Droid.Controller
 	        NoUsableWebSocketsPort = 2
 	    }
 
-	    private const string Server = "passthrough.obd-relay.example";
+	    private static string Server => ServerSettings.EllazaUSBPassthrough;
 	    private const int Timeout = 2000;
 	    
-	    private static readonly int[] TcpPorts = {46329, 80};
-	    private static readonly int[] WebSocketsPorts = {443, 10001};
+	    private static int[] TcpPorts => ServerSettings.EllazaUSBPassthroughTcpPorts;
+	    private static int[] WebSocketsPorts => ServerSettings.EllazaUSBPassthroughWebSocketsPorts;
 
 	    public static AsyncFlow<PortScanError, TcpClient> ConnectAsync(CancellationToken token)
 	    {

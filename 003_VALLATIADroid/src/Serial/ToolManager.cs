@@ -42,7 +42,7 @@ namespace VALLATIA.Droid.Serial
             // Any non-Success lookup result is dropped without notification or log.
             if (serial != null)
             {
-                 usbListener.UpdateNotification("Connessione in corso...", $"OBD Simple Tutor {serial}: connessione in corso", 0, 0, true);
+                 usbListener.UpdateNotification("Connessione in corso...", $"OBD Simple Tutor {(string)serial}: connessione in corso", 0, 0, true);
 
                  args.P1.OnReceiveSerialFromServer(context, (string)serial, ServerSettings.EllazaUSBPassthrough);
             }
