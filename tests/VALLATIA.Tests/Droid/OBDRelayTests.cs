@@ -19,7 +19,9 @@ namespace VALLATIA.Tests.Droid
     /// receiver, and a relay stand-in listening on 127.0.0.1. The OBD device is a pty made by
     /// socat whose other end is a socket of the test; the process runs with the pty shim of
     /// stubs/Device preloaded (as .ci/run starts it), which Mono's SerialPort needs on a pty.
+    /// The Android stand-in is one device for the process, so its tests do not run side by side.
     /// </summary>
+    [Collection("Android")]
     public sealed class OBDRelayTests
     {
         [Fact]
