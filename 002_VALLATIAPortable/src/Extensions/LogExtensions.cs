@@ -15,6 +15,11 @@ namespace VALLATIA.Portable.Extensions
         /// </summary>
         public const string LogFormatString = "{0,-12} {1,-7} {2,-12} {3,-12} {4}";
 
+        /// <summary>
+        /// The level as the title of the message box that shows an entry.
+        /// </summary>
+        public static string ToLocalizedString(this LogLevel level) => level == LogLevel.Error ? Properties.Loc.Error : level.ToString();
+
         public static EventHandler SafeWrap(this Action action) => (sender, e) =>
         {
             try

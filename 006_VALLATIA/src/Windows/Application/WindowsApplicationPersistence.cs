@@ -56,7 +56,7 @@ namespace VALLATIA.Windows.Application
         {
             Set("PreferredType", deviceType.ToString());
             Set("PreferredSerial", serial);
-            Set("PreferredAddress", address == null ? null : JsonConvert.SerializeObject(address));
+            Set("PreferredAddress", address.Value == null ? null : JsonConvert.SerializeObject(address));
         }
 
         public void StoreUserAndPassword(string user, string password)
@@ -90,7 +90,7 @@ namespace VALLATIA.Windows.Application
             if (type == null) return null;
             var address = Get("PreferredAddress");
             return new PreferredDevice((DeviceType)Enum.Parse(typeof(DeviceType), type), Get("PreferredSerial"),
-                address == null ? null : JsonConvert.DeserializeObject<BluetoothAddress>(address),
+                address == null ? default(BluetoothAddress) : JsonConvert.DeserializeObject<BluetoothAddress>(address),
                 ToDateTime(Get("FirmwarePopupTime")));
         }
 

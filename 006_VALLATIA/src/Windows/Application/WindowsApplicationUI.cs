@@ -5,6 +5,7 @@ using System.Windows;
 using Microsoft.Win32;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Application.Interfaces;
+using VALLATIA.Portable.Model;
 using VALLATIA.Portable.Model.Tool;
 using VALLATIA.Portable.Model.UI;
 using VALLATIA.Portable.View.Controller;
