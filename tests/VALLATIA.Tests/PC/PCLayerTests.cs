@@ -160,7 +160,7 @@ namespace VALLATIA.Tests.PC
             public PtyDevice()
             {
                 if (!(Environment.GetEnvironmentVariable("LD_PRELOAD") ?? "").Contains("ptyshim"))
-                    throw new InvalidOperationException("Mono's SerialPort needs LD_PRELOAD=stubs/Device/ptyshim.so (built by gcc), see .ci/run");
+                    throw new InvalidOperationException("Mono's SerialPort needs stubs/Device/ptyshim.c built and preloaded (LD_PRELOAD), see .ci/run");
                 State = Path.Combine(Path.GetTempPath(), "vallatia-pc-" + Guid.NewGuid().ToString("N"));
                 TcpPort = DeviceStandIn.FreePort();
                 var bin = Path.GetDirectoryName(typeof(PtyDevice).Assembly.Location);
