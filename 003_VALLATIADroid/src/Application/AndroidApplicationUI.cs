@@ -87,10 +87,14 @@ namespace VALLATIA.Droid.Application
             return result;
         }
 
+        /// <summary>
+        /// Posted to the UI thread even from it, as a page made in a fragment transaction may
+        /// navigate at once: the next transaction runs after it.
+        /// </summary>
         public Task<T> InvokeAsync<T>(Func<Task<T>> func)
         {
             var source = new TaskCompletionSource<T>();
-            Activity.RunOnUiThread(async () =>
+            Android.App.Application.SynchronizationContext.Post(async _ =>
             {
                 try
                 {
@@ -100,7 +104,7 @@ namespace VALLATIA.Droid.Application
                 {
                     source.SetException(exception);
                 }
-            });
+            }, null);
             return source.Task;
         }
 

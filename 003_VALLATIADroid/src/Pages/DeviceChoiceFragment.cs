@@ -27,7 +27,6 @@ namespace VALLATIA.Droid.Pages
     {
         private readonly bool auto;
         private readonly CloningPage next;
-        private View list;
         private View bluetoothMessage;
 
         public DeviceChoiceFragment(bool auto, CloningPage next)
@@ -51,9 +50,11 @@ namespace VALLATIA.Droid.Pages
         public IControl NoDeviceControl { get; private set; }
 
         /// <summary>
-        /// While a tool is being connected, the list takes no more clicks.
+        /// The controller pauses the discovery itself and shows the tool being connected.
         /// </summary>
-        public void BlockDiscovery() => ViewExtensions.RunOnUi(() => list.Enabled = false);
+        public void BlockDiscovery()
+        {
+        }
 
         public void SetBluetoothMessageBoolVisibility(bool visible) =>
             ViewExtensions.RunOnUi(() => bluetoothMessage.Visibility = visible ? ViewStates.Visible : ViewStates.Gone);
@@ -61,7 +62,6 @@ namespace VALLATIA.Droid.Pages
         protected override DeviceChoiceController<DeviceController, CloningPage> OnPageCreate(View view)
         {
             var devices = view.FindViewById<AdapterLinearLayout>(Resource.Id.device_list);
-            list = devices;
             bluetoothMessage = view.FindViewById(Resource.Id.bluetooth_message);
             DeviceList = new MyAdapterLinearLayout<LazyToolInfo, DeviceController>(devices, new MyListAdapter<LazyToolInfo, DeviceController>(view.Context, Resource.Layout.device_row));
             ConnectingLabel = MyTextView.FromId(view, Resource.Id.connecting);

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Android.Host;
 using VALLATIA.Droid;
 using VALLATIA.Portable.Application;
@@ -7,7 +9,7 @@ using VALLATIA.Portable.View.Reactive;
 using VALLATIA.Tests.Pages;
 using Xunit;
 
-namespace VALLATIA.Tests.Android
+namespace VALLATIA.Tests.Droid
 {
     /// <summary>
     /// The Android app as the host of the Android stand-in starts it, against the server stand-in;
@@ -23,6 +25,8 @@ namespace VALLATIA.Tests.Android
             var files = Path.Combine(Path.GetDirectoryName(typeof(MainActivity).Assembly.Location), "files");
             if (Directory.Exists(files))
                 Directory.Delete(files, true);
+            // The device choice asks for Bluetooth every 200 ms: the host would wait for quiet.
+            ActivityHost.MaxWaitMs = 1000;
             ActivityHost.Start(typeof(MainActivity));
         }
 
@@ -46,8 +50,18 @@ namespace VALLATIA.Tests.Android
         {
             Assert.IsType<CloningPage.EmailLogin>(Page);
             Assert.Contains("#btnSignIn", ActivityHost.Report());
+            var pages = new List<CloningPage>();
+            App.Current.Navigation.CurrentPage.Link(page =>
+            {
+                lock (pages)
+                    pages.Add(page);
+            });
             LogIn();
-            Assert.NotNull(Wait.For(() => Page as CloningPage.ActionChoice));
+            Assert.NotNull(Wait.For(() =>
+            {
+                lock (pages)
+                    return pages.OfType<CloningPage.ActionChoice>().FirstOrDefault();
+            }));
         }
 
         [Fact]
