@@ -6,23 +6,34 @@ using System.Net.Sockets;
 using System.Threading;
 using VALLATIA.Portable.ADT;
 using VALLATIA.Portable.ADT.Fallible;
+using VALLATIA.Portable.Model;
+using VALLATIA.Portable.Model.Tool;
 using VALLATIA.Portable.Serial.Connections;
 
 namespace VALLATIA.Tests
 {
     /// <summary>
-    /// Runs the device stand-in (stubs/Device) on a free loopback port with its own state folder.
+    /// Runs the device stand-in (stubs/Device) on a free loopback port with its own state folder:
+    /// the key on the tool is its key.bin, what it received is under uploads.
     /// </summary>
     public sealed class DeviceStandIn : IDisposable
     {
         private readonly Process process;
+        private readonly DeviceType type;
+        private readonly string version;
 
-        public DeviceStandIn()
+        public DeviceStandIn() : this(DeviceType.BI884Mini, "10.3")
         {
+        }
+
+        internal DeviceStandIn(DeviceType type, string version)
+        {
+            this.type = type;
+            this.version = version;
             State = Path.Combine(Path.GetTempPath(), "vallatia-device-" + Guid.NewGuid().ToString("N"));
             Port = FreePort();
             var exe = Path.Combine(Path.GetDirectoryName(typeof(DeviceStandIn).Assembly.Location), "Device.exe");
-            process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --state \"{State}\" --tcp {Port}")
+            process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --state \"{State}\" --tcp {Port} --type {type.ToServerString()} --version {version}")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true
@@ -39,6 +50,20 @@ namespace VALLATIA.Tests
         public string State { get; }
 
         public int Port { get; }
+
+        /// <summary>
+        /// The key on the tool: its type byte, then its data.
+        /// </summary>
+        public byte[] Key
+        {
+            get => File.ReadAllBytes(Path.Combine(State, "key.bin"));
+            set => File.WriteAllBytes(Path.Combine(State, "key.bin"), value);
+        }
+
+        public ToolInfoWithConnection Tool() =>
+            new ToolInfoWithConnection(type, version, ConnectionType.Usb, Connect(), "12345678901", "0A1B2C3D", default(BluetoothAddress), null);
+
+        public IConnection Connect() => new TcpConnection(Port);
 
         public static int FreePort()
         {
