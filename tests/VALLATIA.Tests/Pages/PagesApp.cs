@@ -31,7 +31,7 @@ namespace VALLATIA.Tests.Pages
             Persistence = persistence;
 
             var ui = new Mock<IApplicationUI> { DefaultValue = DefaultValue.Mock };
-            ui.Setup(u => u.Invoke(It.IsAny<Func<int>>())).Returns<Func<int>>(f => f());
+            ui.Setup(u => u.Invoke(It.IsAny<Func<It.IsAnyType>>())).Returns(new InvocationFunc(i => ((Delegate)i.Arguments[0]).DynamicInvoke()));
             ui.Setup(u => u.InvokeAsync(It.IsAny<Func<Task<int>>>())).Returns<Func<Task<int>>>(f => f());
             ui.Setup(u => u.AskAsync(It.IsAny<string>(), It.IsAny<Question>())).ReturnsAsync(true);
             ui.Setup(u => u.MessageAsync(It.IsAny<string>())).Callback<string>(Messages.Add).Returns(Task.FromResult(0));
