@@ -408,6 +408,14 @@ namespace VALLATIA.Stubs.Server
 				case "ext_serial":
 					ok["serial"] = Arr(db, "obdDevices").FirstOrDefault(d => Same((string)d["extSerial"], (string)body["ext_serial"]))?["serial"] ?? throw new Fail(404, "Unknown device");
 					return ok;
+				case "write_code":
+					// P9 writes the original's payload (type byte, then data) on the blank, framed as the tool reads it:
+					// STX, "P9", payload, XOR checksum, ETX; 02, 03 and 10 inside as 10 then the byte XOR 20.
+					var data = (string)body["keys"]?["original"]?["data"] ?? throw new Fail(400, "Missing keys");
+					var frame = Encoding.ASCII.GetBytes("P9").Concat(Enumerable.Range(0, data.Length / 2).Select(i => Convert.ToByte(data.Substring(2 * i, 2), 16))).ToList();
+					frame.Add(frame.Aggregate((byte)0, (x, b) => (byte)(x ^ b)));
+					ok["message"] = "02" + string.Concat(frame.Select(b => b == 2 || b == 3 || b == 0x10 ? $"10{b ^ 0x20:X2}" : $"{b:X2}")) + "03";
+					return ok;
 				default:
 					throw new Fail(400, "Unknown cmd " + cmd);
 			}
