@@ -127,6 +127,16 @@ namespace VALLATIA.Tests.PC
         }
 
         [Fact]
+        public void AnOldToolsDiskFolderGivesItsSerialPaddedToElevenDigitsAndItsHardwareId()
+        {
+            var disk = Directory.CreateDirectory(Path.Combine(device.State, "disk"));
+            File.WriteAllText(Path.Combine(disk.FullName, "ULTEGRA.ID"), "0A1B2C\r\nSN: 1234567\r\n");
+
+            Assert.Equal("12345000067", Storage.GetSerialNumber(disk));
+            Assert.Equal("0A1B2C", Storage.GetHardwareSerialNumber(disk));
+        }
+
+        [Fact]
         public async Task TheLogWriterWritesTheFullLogAndTheLightOne()
         {
             var folder = Path.Combine(device.State, "logs");
