@@ -38,6 +38,7 @@ namespace VALLATIA.Windows.Application
                 case CloningPage.Eeprom _: return new EepromPage();
                 case CloningPage.EmailLogin _: return new EmailLoginPage();
                 case CloningPage.Login _: return new LoginPage();
+                case CloningPage.Main _: return new WritePage();
                 case CloningPage.Market market: return new WebAppPage("market/show" + (market.Path == null ? "" : "/" + market.Path));
                 case CloningPage.MissingData _: return new WebAppPage("profile");
                 case CloningPage.MyProfile _: return new WebAppPage("profile");
@@ -46,11 +47,12 @@ namespace VALLATIA.Windows.Application
                 case CloningPage.OBD _: return new StakDownloadPage(StakApp.Name.Stak, new CloningPage.ActionChoice());
                 case CloningPage.PrecodingChoice choice: return new PrecodingPageChoice(choice.AutoRemote);
                 case CloningPage.PrecodingMavik _: return new WebAppPage("precoding/tree?only_mavik=true");
+                case CloningPage.PrecodingMini mini: return new WritePage(mini.WriteInfo);
                 case CloningPage.PrecodingTree _: return new WebAppPage("precoding/tree");
                 case CloningPage.PrecodingVin _: return new PrecodingVinPage();
                 case CloningPage.Settings _: return new SettingsPage();
                 case CloningPage.SupportChat _: return new WebAppPage("support/chat");
-                // Main, Write, PrecodingMini and Registration have no desktop page yet.
+                case CloningPage.Write _: return new WritePage();
                 default: throw new ArgumentOutOfRangeException(nameof(page), page, "No desktop page");
             }
         }
@@ -60,13 +62,18 @@ namespace VALLATIA.Windows.Application
             switch (page)
             {
                 case CloningPage.ActionChoice _: return Loc.ActionChoice_Menu;
+                case CloningPage.Main _: return Loc.Read_and_write_keys;
                 case CloningPage.Market _: return Loc.Market_Menu;
                 case CloningPage.MyProfile _: return Loc.My_profile;
                 case CloningPage.PrecodingMavik _: return Loc.Precoding_Mavik_Menu;
                 case CloningPage.PrecodingVin _: return Loc.Precoding_VIN;
+                // The precoding write page of the Mavik flow has the Mavik title.
+                case CloningPage.PrecodingMini mini when mini.OnCancelPage is CloningPage.PrecodingMavik: return Loc.Precoding_Mavik_Menu;
+                case CloningPage.PrecodingMini _:
                 case CloningPage.PrecodingChoice _:
                 case CloningPage.PrecodingTree _: return Loc.Precoding_Menu;
                 case CloningPage.Settings _: return Loc.Settings;
+                case CloningPage.Write _: return Loc.Write;
                 default: return Portable.App.Current.Name;
             }
         }
