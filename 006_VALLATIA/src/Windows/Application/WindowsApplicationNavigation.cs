@@ -50,6 +50,7 @@ namespace VALLATIA.Windows.Application
                 case CloningPage.PrecodingMini mini: return new WritePage(mini.WriteInfo);
                 case CloningPage.PrecodingTree _: return new WebAppPage("precoding/tree");
                 case CloningPage.PrecodingVin _: return new PrecodingVinPage();
+                case CloningPage.Registration _: return new RegistrationPage();
                 case CloningPage.Settings _: return new SettingsPage();
                 case CloningPage.SupportChat _: return new WebAppPage("support/chat");
                 case CloningPage.Write _: return new WritePage();
@@ -72,6 +73,7 @@ namespace VALLATIA.Windows.Application
                 case CloningPage.PrecodingMini _:
                 case CloningPage.PrecodingChoice _:
                 case CloningPage.PrecodingTree _: return Loc.Precoding_Menu;
+                case CloningPage.Registration _: return Loc.Registration;
                 case CloningPage.Settings _: return Loc.Settings;
                 case CloningPage.Write _: return Loc.Write;
                 default: return Portable.App.Current.Name;
