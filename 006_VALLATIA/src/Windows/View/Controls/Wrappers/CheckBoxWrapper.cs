@@ -1,13 +1,17 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using VALLATIA.Portable.View.Controls;
 using VALLATIA.Portable.View.Reactive;
 
 namespace VALLATIA.Windows.View.Controls.Wrappers
 {
-    public sealed class CheckBoxWrapper : FrameworkElementWrapper<CheckBox>, ICheckBox
+    /// <summary>
+    /// A check box or radio button, its checked state read and written on its dispatcher.
+    /// </summary>
+    public class ToggleButtonWrapper<T> : FrameworkElementWrapper<T>, ICheckBox, IToggleButton where T : ToggleButton
     {
-        public CheckBoxWrapper(CheckBox control) : base(control)
+        protected ToggleButtonWrapper(T control) : base(control)
         {
             IsChecked = ObservableProperty.Create<bool, RoutedEventHandler>(
                 getter: () => Control.Dispatcher.Invoke(() => Control.IsChecked == true),
@@ -18,5 +22,15 @@ namespace VALLATIA.Windows.View.Controls.Wrappers
         }
 
         public IObservableProperty<bool> IsChecked { get; }
+    }
+
+    public sealed class CheckBoxWrapper : ToggleButtonWrapper<CheckBox>
+    {
+        public CheckBoxWrapper(CheckBox control) : base(control) { }
+    }
+
+    public sealed class RadioButtonWrapper : ToggleButtonWrapper<RadioButton>
+    {
+        public RadioButtonWrapper(RadioButton control) : base(control) { }
     }
 }
