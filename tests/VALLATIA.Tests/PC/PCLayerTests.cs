@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -100,7 +101,8 @@ namespace VALLATIA.Tests.PC
         [Fact]
         public async Task TheDeviceChoiceConnectsTheOnlyUSBToolWithItsFeaturesAndGoesOn()
         {
-            using (var server = new ServerStandIn())
+            // The stand-in sells no feature: this test buys the tool its one.
+            using (var server = new ServerStandIn(seed => seed["tools"][1]["features"] = new JArray("RESTORE_KEY_MEGAMOS")))
             {
                 var app = new PagesApp(server.Login("demo@example.com", "demo1234").Token);
                 var serial = new PCApplicationSerial<CloningPage>(app.Object.Navigation, app.Object.UI);
