@@ -99,12 +99,16 @@ namespace VALLATIA.Tests.PC
         }
 
         [Fact]
-        public async Task TheDeviceChoiceConnectsTheOnlyUSBToolWithItsFeaturesAndGoesOn()
+        public async Task TheMenusDeviceChoiceConnectsTheOnlyUSBToolKeepsItsFeaturesGoesOnAndThePreferredToolIsReadBack()
         {
             // The stand-in sells no feature: this test buys the tool its one.
             using (var server = new ServerStandIn(seed => seed["tools"][1]["features"] = new JArray("RESTORE_KEY_MEGAMOS")))
             {
-                var app = new PagesApp(server.Login("demo@example.com", "demo1234").Token);
+                var app = new PagesApp();
+                var persistence = new MemoryPersistence();
+                persistence.StoreToken(server.Login("demo@example.com", "demo1234").Token);
+                Mock.Get(app.Object).Setup(a => a.Persistence).Returns(persistence);
+                Mock.Get(app.Object).As<IServerUtilsApplication>().Setup(a => a.Persistence).Returns(persistence);
                 var serial = new PCApplicationSerial<CloningPage>(app.Object.Navigation, app.Object.UI);
                 Mock.Get(app.Object).Setup(a => a.Serial).Returns(serial);
                 Mock.Get(app.Object).As<IServerUtilsApplication>().Setup(a => a.Serial).Returns(serial);
@@ -112,8 +116,10 @@ namespace VALLATIA.Tests.PC
                 Mock.Get(app.Object.UI).Setup(u => u.InvokeAsync(It.IsAny<Func<Task<HighlightableClickController<LazyToolInfo>>>>()))
                     .Returns<Func<Task<HighlightableClickController<LazyToolInfo>>>>(f => f());
                 var page = new DeviceChoicePage();
+                // As the menu's "Choose tool" opens it: no next page given.
+                var choice = Assert.IsType<CloningPage.DeviceChoice>(CloningPageHelper.Instance.MenuPages.Single(p => p is CloningPage.DeviceChoice));
                 new DeviceChoiceController<HighlightableClickController<LazyToolInfo>, CloningPage>(app.Object, page,
-                    (tool, click) => new HighlightableClickController<LazyToolInfo>(tool, click), true, new CloningPage.Write());
+                    (tool, click) => new HighlightableClickController<LazyToolInfo>(tool, click), choice.Auto, choice.Next);
                 Environment.SetEnvironmentVariable("VALLATIA_SERIAL_PORTS", device.Pty);
 
                 page.Load();
@@ -121,10 +127,14 @@ namespace VALLATIA.Tests.PC
                     await Task.Delay(100);
                 Environment.SetEnvironmentVariable("VALLATIA_SERIAL_PORTS", null);
 
-                Assert.IsType<CloningPage.Write>(Assert.Single(app.Pages));
+                Assert.IsType<CloningPage.ActionChoice>(Assert.Single(app.Pages));
                 Assert.Equal(Serial, serial.Controller.ToolInfo.Serial);
                 Assert.Equal(new[] { "RESTORE_KEY_MEGAMOS" }, serial.Controller.Features);
-                app.Persistence.Verify(p => p.StorePreferredDevice(DeviceType.BI884Mini, Serial, default(BluetoothAddress)));
+                // Diagnostics reads the preferred tool back and offers its update.
+                var update = new FakeControl();
+                new DiagnosticsController(app.Object, update, new FakeControl()).Setup();
+                Assert.True(update.Enabled.Value);
+                Assert.EndsWith(Serial, update.Text.Value);
             }
         }
 
@@ -204,6 +214,13 @@ namespace VALLATIA.Tests.PC
                     Process.GetProcessById(int.Parse(File.ReadAllText(Path.Combine(State, pid)).Trim())).Kill();
                 Directory.Delete(State, true);
             }
+        }
+
+        private sealed class MemoryPersistence : KeyValuePersistence
+        {
+            private readonly Dictionary<string, string> values = new Dictionary<string, string>();
+            protected override string Get(string key) => values.TryGetValue(key, out var value) ? value : null;
+            protected override void Set(string key, string value) => values[key] = value;
         }
 
         /// <summary>

@@ -35,14 +35,15 @@ namespace VALLATIA.Portable.Application
 
         /// <summary>
         /// Choosing and connecting a tool; with auto set, a single tool found is connected at
-        /// once. Next is the page to go on to once connected.
+        /// once. Next is the page to go on to once connected: without one, the action choice,
+        /// which decides what to do with the tool.
         /// </summary>
         public sealed class DeviceChoice : CloningPage
         {
             public DeviceChoice(bool auto = true, CloningPage next = null)
             {
                 Auto = auto;
-                Next = next;
+                Next = next ?? new ActionChoice();
             }
 
             public bool Auto { get; }

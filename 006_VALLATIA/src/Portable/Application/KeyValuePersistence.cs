@@ -85,7 +85,7 @@ namespace VALLATIA.Portable.Application
             var type = Get("PreferredType");
             if (type == null) return null;
             var address = Get("PreferredAddress");
-            return new PreferredDevice((DeviceType)Enum.Parse(typeof(DeviceType), type), Get("PreferredSerial"),
+            return new PreferredDevice(DeviceType.FromServerString(type).GetValueOrDefault(), Get("PreferredSerial"),
                 new BluetoothAddress(address == null ? null : Convert.FromBase64String(address)),
                 ToDateTime(Get("FirmwarePopupTime")));
         }
