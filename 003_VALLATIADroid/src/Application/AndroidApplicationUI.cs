@@ -24,7 +24,7 @@ namespace VALLATIA.Droid.Application
     {
         private readonly ObservableProperty<bool> obdEnabled = new ObservableProperty<bool>(false);
         private readonly ObservableProperty<bool> precodingEnabled = new ObservableProperty<bool>(false);
-        private readonly ObservableProperty<bool> walletVisible = new ObservableProperty<bool>(false);
+        private readonly ObservableProperty<bool> walletVisible = new ObservableProperty<bool>(true);
 
         public AndroidApplicationUI(TActivity activity)
         {

@@ -65,12 +65,19 @@ namespace VALLATIA.Tests.Droid
         }
 
         [Fact]
-        public void TheMenuOpensTheProfileWithTheUsersProducts()
+        public void TheMenuOpensTheProfileWithTheUsersProductsAndTheirWalletLinkOpensTheWalletTillEditing()
         {
             LogIn();
             Wait.For(() => Page as CloningPage.ActionChoice);
             ActivityHost.Execute("click MyProfileLabel");
             Assert.NotNull(Wait.For(() => ActivityHost.Report() is var shown && shown.Contains("== My profile ==") && shown.Contains("88400000001") ? shown : null));
+
+            ActivityHost.Execute("click goto_wallet_image_my_products");
+            Assert.NotNull(Wait.For(() => ActivityHost.Report() is var shown && shown.Contains("/profile/wallet?lang=en&authentication_token=") ? shown : null));
+            ActivityHost.Execute("click tabs 0");
+            var editing = ActivityHost.Execute("menu Edit profile");
+            Assert.Contains("\"My wallet\" (disabled)", editing);
+            Assert.DoesNotContain("#goto_wallet_my_data", editing);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace VALLATIA.Windows.Application
         private readonly App app;
         private readonly ObservableProperty<bool> obdEnabled = new ObservableProperty<bool>(false);
         private readonly ObservableProperty<bool> precodingEnabled = new ObservableProperty<bool>(false);
-        private readonly ObservableProperty<bool> walletVisible = new ObservableProperty<bool>(false);
+        private readonly ObservableProperty<bool> walletVisible = new ObservableProperty<bool>(true);
 
         public WindowsApplicationUI(App app)
         {
