@@ -39,6 +39,7 @@ namespace VALLATIA.Droid
             UI = new AndroidApplicationUI<TActivity>(activity);
             Navigation = new AndroidApplicationNavigation<TActivity>(UI);
             Serial = new AndroidApplicationSerial(Navigation, UI);
+            UI.FollowPrecodingFeature(Serial.Controller);
         }
 
         #region IApplication

@@ -31,6 +31,7 @@ namespace VALLATIA.Shared
             UI = new WindowsApplicationUI(this);
             Navigation = new WindowsApplicationNavigation(UI);
             Serial = new PCApplicationSerial<CloningPage>(Navigation, UI);
+            UI.FollowPrecodingFeature(Serial.Controller);
             // Runs last so orchestration sees every service already assigned.
             ApplicationOrchestration.Start(this);
         }

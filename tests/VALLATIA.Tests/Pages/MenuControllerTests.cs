@@ -57,19 +57,20 @@ namespace VALLATIA.Tests.Pages
         }
 
         [Fact]
-        public void FeatureLabelsFollowTheConnectedToolAndTheAccount()
+        public void FeatureLabelsFollowTheConnectedTool()
         {
+            // As both front ends link it where they make their UI.
+            app.Object.UI.FollowPrecodingFeature(app.Serial);
             Assert.False(write.Visible.Value);
             Assert.False(precoding.Visible.Value);
 
             app.Serial.SetTool(new ToolInfoWithConnection(DeviceType.BI884, "10.4", ConnectionType.Usb, null, "88400000001", "hw", default(BluetoothAddress), null));
-            app.Serial.SetFeatures(new[] { "RESTORE_KEY" });
+            app.Serial.SetFeatures(new[] { "RESTORE_KEY", "PRECODING" });
             Assert.True(write.Visible.Value);
+            Assert.True(precoding.Visible.Value);
             app.Serial.SetFeatures(new string[0]);
             Assert.False(write.Visible.Value);
-
-            app.PrecodingEnabled.Value = true;
-            Assert.True(precoding.Visible.Value);
+            Assert.False(precoding.Visible.Value);
         }
 
         [Fact]

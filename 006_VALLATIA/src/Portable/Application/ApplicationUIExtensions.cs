@@ -1,6 +1,9 @@
 using VALLATIA.Portable.Application.Interfaces;
+using VALLATIA.Portable.Controller;
 using VALLATIA.Portable.Serial.Connections;
+using VALLATIA.Portable.View.Reactive;
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace VALLATIA.Portable.Application
@@ -12,6 +15,16 @@ namespace VALLATIA.Portable.Application
             // Only the literal "884 Mini" in the localized name is replaced; names without it pass
             // through unchanged.
             return deviceType.ToLocalizedString().Replace("884 Mini", ui.CustomMiniName);
+        }
+
+        /// <summary>
+        /// Precoding is enabled while the connected tool has the PRECODING feature, as the action
+        /// choice decides it; the value is set on the UI thread.
+        /// </summary>
+        public static IDisposable FollowPrecodingFeature(this IApplicationUI ui, SerialController controller)
+        {
+            return controller.ToolInfoObservable.Select(pair => pair.Item1 != null && pair.Item2?.Any("PRECODING".Contains) == true)
+                .Link(enabled => ui.Invoke(() => ui.IsPrecodingEnabled().Value = enabled));
         }
 
         /// <summary>

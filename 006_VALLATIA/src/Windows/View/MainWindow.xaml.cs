@@ -5,6 +5,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using VALLATIA.Portable.Application;
 using VALLATIA.Portable.Controller.Controls;
+using VALLATIA.Portable.Extensions;
 using VALLATIA.Portable.Model.UI;
 using VALLATIA.Portable.View.Controller;
 using VALLATIA.Portable.View.Controls;
@@ -106,6 +107,11 @@ namespace VALLATIA.Windows.View
                 SelectedBackground = ColorOf("MenuSelectedBackground")
             };
             menuController = MenuController.Create<CloningPage, ILabel>(app, LabelForPage, colors, write, precoding, eeprom, null, obd);
+            // The helper's menu pages leave these pages out: their labels open them here.
+            foreach (var (label, page) in new (ILabel, CloningPage)[] {
+                (market, new CloningPage.Market()), (mavik, new CloningPage.PrecodingMavik()),
+                (precoding, new CloningPage.PrecodingTree()), (obd, new CloningPage.OBD()) })
+                label.Click += LogExtensions.SafeWrapAsync(() => app.Navigation.NavigateToAsync(page));
 
             app.Navigation.CurrentPage.Link(page =>
             {

@@ -39,15 +39,15 @@ namespace VALLATIA.Portable.Controller.Pages
 		}
 
 		/// <summary>
-		/// A new session starts without the precoding and OBD pages; the menu comes back and the
-		/// user chooses what to do.
+		/// A new session starts without the OBD page on a phone, whose OBD device enables it when
+		/// attached; the desktop has no OBD device of its own (its STAK program talks to it), so it
+		/// offers OBD to the user logged in. The menu comes back and the user chooses what to do.
 		/// </summary>
 		internal static async Task GoOnAfterLoginAsync(IApplication<CloningPage> application)
 		{
 			application.UI.Invoke(() =>
 			{
-				application.UI.IsPrecodingEnabled().Value = false;
-				application.UI.IsOBDEnabled().Value = false;
+				application.UI.IsOBDEnabled().Value = !application.UI.IsMobile;
 				application.UI.EnableMenu();
 			});
 			await application.Navigation.NavigateToAsync(new CloningPage.ActionChoice());
