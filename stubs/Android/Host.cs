@@ -3,6 +3,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -121,6 +122,10 @@ namespace Android.Host
 				Console.Error.WriteLine("usage: AndroidHost APP.dll [ACTIVITY-TYPE]  (commands on standard input)");
 				return 2;
 			}
+			// A phone always has a locale: a shell without one (the invariant culture) gives en-US.
+			if (CultureInfo.CurrentUICulture.Name == "")
+				CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture =
+					CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("en-US");
 			var path = Path.GetFullPath(args[0]);
 			AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
 			{

@@ -51,7 +51,7 @@ namespace VALLATIA.Tests.Profile
             await viewModel.NormalAsync();
 
             Assert.Equal(ProfileMode.Normal, modes.Last());
-            Assert.Equal(("Demo", "Demo Keys", "ITALY"), (shown.FirstName, shown.Company, shown.State));
+            Assert.Equal(("Demo", "Demo Keys", "IT"), (shown.FirstName, shown.Company, shown.State));
             Assert.Equal(new[] { "88400000001", "88500000002" }, shown.BranolioTools.Select(t => t.Serial));
             Assert.Equal("B0000000001", shown.BranolioTools[1].Accessories.Single().Serial);
             Assert.Contains(actions, a => a.Type == ActionType.Edit);
