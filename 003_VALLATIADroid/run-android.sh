@@ -3,7 +3,7 @@
 # stand-in too, behind a pty (attach it with the command printed). Commands come from standard input (stubs/Android/Host.cs):
 # show, type ID TEXT, click ID [N], check ID, select ID INDEX|TEXT, ime ID, back, menu [ITEM], dialog positive|negative,
 # usb attach|detach NAME [VENDOR PRODUCT], wait MS, quit. Build first: dotnet build VALLATIA.sln
-# usage: 003_VALLATIADroid/run-android.sh [--device [TOOL OPTIONS]], e.g. --device --serial 88500000002 --version 10.1
+# usage: 003_VALLATIADroid/run-android.sh [--device [TOOL OPTIONS]], e.g. --device --serial 88500000002 --version 10.2
 # (the tool stand-in's options, stubs/Device/Device.cs)
 set -e
 root=$(cd "$(dirname "$0")/.." && pwd)
